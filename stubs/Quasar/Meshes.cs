@@ -1,0 +1,203 @@
+// Stand-in for the Quasar engine (not the engine itself): blank meshes and fonts with fixed metrics.
+using System.Collections.Generic;
+using System.Text;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Quasar.Global.Layout2D;
+
+namespace Quasar.Meshes
+{
+    public class XMesh : Mesh
+    {
+        public XMesh(string name)
+            : base(name)
+        {
+        }
+    }
+
+    public static class MeshManager
+    {
+        /// <summary>
+        /// One shared mesh a name.
+        /// </summary>
+        public static Library<Mesh> Meshes { get; } = new Library<Mesh>(name => new Mesh(name));
+    }
+
+    public class Sized2DRectangleMesh : Mesh
+    {
+        public Vector2 Size { get; set; }
+        public float Rotation { get; set; }
+
+        public Sized2DRectangleMesh(Vector2 size, Texture2D texture)
+            : base("Rectangle")
+        {
+            Size = size;
+            Texture = texture;
+        }
+
+        public Sized2DRectangleMesh(LayoutData layout, Texture2D texture)
+            : this(layout.size, texture)
+        {
+            Offset = layout.position;
+        }
+    }
+
+    public class TileMesh : Mesh
+    {
+        public int[] TileIndices { get; set; }
+
+        public TileMesh(Point tiles, Vector2 tileSize, Vector2 tilesInTexture, Texture2D texture)
+            : base("Tiles")
+        {
+            Texture = texture;
+        }
+    }
+
+    public class BorderedRectangle : Mesh
+    {
+        public BorderedRectangle(Texture2D texture, Vector2 size, Vector2 offset, float[] borders, float[] textureBorders)
+            : base("BorderedRectangle")
+        {
+            Texture = texture;
+            Offset = offset;
+        }
+    }
+
+    public class RectangleListMesh : Mesh
+    {
+        public struct RectangleData
+        {
+            public Vector3 Position;
+            public Vector2 Size;
+            public float Rotation;
+            public Vector4 Diffuse;
+        }
+
+        private readonly List<RectangleData> rectangles = new List<RectangleData>();
+
+        public RectangleListMesh(int capacity, Texture2D texture)
+            : base("Rectangles")
+        {
+            Texture = texture;
+        }
+
+        public void ClearRectangles()
+        {
+            rectangles.Clear();
+        }
+
+        public void AddRectangle(ref RectangleData data)
+        {
+            rectangles.Add(data);
+        }
+
+        public void UpdateData()
+        {
+        }
+    }
+}
+
+namespace Quasar.Meshes.Text
+{
+    public enum HorizontalAlignment { Left, Center, Right }
+
+    public enum VerticalAlignment { Top, Center, Bottom }
+
+    /// <summary>
+    /// A font with fixed metrics: every glyph 16 wide, lines 32 high.
+    /// </summary>
+    public class BitmapFont
+    {
+        public struct Metrics
+        {
+            public float Width;
+            public float LineHeight;
+        }
+
+        public class Glyphs
+        {
+            public Metrics this[char glyph] { get { return new Metrics { Width = 16, LineHeight = 32 }; } }
+        }
+
+        public string Name { get; }
+        public Glyphs CharInfo { get; } = new Glyphs();
+        public Metrics FontInfo { get { return CharInfo[' ']; } }
+
+        public BitmapFont(string name)
+        {
+            Name = name;
+        }
+    }
+
+    public static class BitmapFontManager
+    {
+        public static Library<BitmapFont> Fonts { get; } = new Library<BitmapFont>(name => new BitmapFont(name));
+    }
+
+    public class TextDrawProperties
+    {
+        public Vector2 Position { get; }
+        public HorizontalAlignment Alignment { get; }
+
+        public TextDrawProperties(HorizontalAlignment alignment)
+            : this(Vector2.Zero, alignment)
+        {
+        }
+
+        public TextDrawProperties(Vector2 position, HorizontalAlignment alignment)
+        {
+            Position = position;
+            Alignment = alignment;
+        }
+    }
+
+    public class TextBoxDrawProperties : TextDrawProperties
+    {
+        public LayoutData Box { get; }
+
+        public TextBoxDrawProperties(HorizontalAlignment alignment, LayoutData box)
+            : this(alignment, box, 1f, VerticalAlignment.Top)
+        {
+        }
+
+        public TextBoxDrawProperties(HorizontalAlignment alignment, LayoutData box, float scale, VerticalAlignment verticalAlignment)
+            : base(box.position, alignment)
+        {
+            Box = box;
+        }
+    }
+
+    /// <summary>
+    /// A line of text; drawn, it is listed on the screen.
+    /// </summary>
+    public class TextMesh : Mesh
+    {
+        public StringBuilder StringBuilder { get; } = new StringBuilder();
+        public float Scale { get; set; } = 1f;
+        public BitmapFont Font { get; }
+
+        public TextMesh(BitmapFont font, TextDrawProperties properties, int capacity, bool dynamic = false)
+            : base("Text")
+        {
+            Font = font;
+        }
+
+        public string Text
+        {
+            get { return StringBuilder.ToString(); }
+            set { StringBuilder.Clear().Append(value); }
+        }
+
+        internal override string ScreenText { get { return Text; } }
+    }
+
+    public class TextBoxMesh : TextMesh
+    {
+        public float LineSpacing { get; set; } = 1f;
+
+        public TextBoxMesh(BitmapFont font, TextBoxDrawProperties properties, int capacity)
+            : base(font, properties, capacity)
+        {
+        }
+    }
+}
