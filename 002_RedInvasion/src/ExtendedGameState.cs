@@ -1,4 +1,4 @@
-namespace RedInvasion
+namespace PureDefense
 {
      /// <summary>
      /// Static interface containing additional id's of our game states. 

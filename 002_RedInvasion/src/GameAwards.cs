@@ -1,4 +1,4 @@
-namespace RedInvasion
+namespace PureDefense
 {
      static class GameAwards
      {

@@ -19,9 +19,7 @@ namespace PureDefense.Sections
             howToPlay.AddItem(Quasar.Language.LanguageExtender.Translate("HOW_TO_PLAY_7"), "7");
             howToPlay.AddItem(Quasar.Language.LanguageExtender.Translate("HOW_TO_PLAY_8"), "8");
             howToPlay.AddItem(Quasar.Language.LanguageExtender.Translate("HOW_TO_PLAY_9"), "9");
-            // The last page gets an empty tag instead of "10", unlike the ten before it, so any
-            // code keyed on the tag treats it differently.
-            howToPlay.AddItem(Quasar.Language.LanguageExtender.Translate("HOW_TO_PLAY_10"), "");
+            howToPlay.AddItem(Quasar.Language.LanguageExtender.Translate("HOW_TO_PLAY_10"), "10");
             // Runs only after all eleven items are added, so the first refresh sees the full list.
             base.OnChange(false);
         }

@@ -1,9 +1,8 @@
-namespace RedInvasion.Scenes
+namespace PureDefense.Scenes
 {
     using Items.Game;
     using Logic.Stage;
     using Quasar.Elements;
-    using Quasar.Graphics;
     using Quasar.Scenes;
     
     /// <summary>

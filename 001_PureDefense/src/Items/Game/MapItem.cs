@@ -71,7 +71,7 @@ namespace PureDefense.Items.Game
 
             #region Load TileMesh
             // Outside campaign mode the cast gives null and the first tile set is used.
-            CampaignPersistentGameData cpgd = GameUtils.Logic.Mode.GameManager.PersistentData as CampaignPersistentGameData;
+            CampaignPersistentGameData cpgd = Quasar.GameUtils.Logic.Mode.GameManager.PersistentData as CampaignPersistentGameData;
             int currentWorldIndex = 0;
             if (cpgd != null)
             {
@@ -132,9 +132,8 @@ namespace PureDefense.Items.Game
                         baseItem.Mesh.Texture = TextureManager.LoadTexture("Models/BaseTex");
                         baseItem.Mesh.Shader = ShaderManager.Shaders["Turret"];
                         baseItem.Transform.Translation = new Vector3(x * 10.0f, 0, y * 10.0f);
-                        // The random float in [0,5) truncates to 0..4, and 4 quarter turns equals
-                        // 0, so the first orientation comes up roughly twice as often.
-                        baseItem.Transform.Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, (int)(GameMath.Random.NextFloat(0, 5.0f)) * MathHelper.PiOver2);
+                        // The random float in [0,4) truncates to 0..3, one of the four sides.
+                        baseItem.Transform.Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, (int)(GameMath.Random.NextFloat(0, 4.0f)) * MathHelper.PiOver2);
                         baseItem.Diffuse = Vector3.One;
                         baseItem.Ambient = Vector3.One;
                         baseItem.Mesh.FirstMaterial.Specular = Vector3.One;

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using PureDefense.Logic;
 using PureDefense.Logic.Stage;
-using Quasar.GameUtils;
 using Quasar.Textures;
 using Microsoft.Xna.Framework.Graphics;
 using Quasar.Meshes;

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Quasar;
-using Quasar.GameUtils;
 using Microsoft.Xna.Framework.Graphics;
 using Quasar.Textures;
 using PureDefense.Logic.Stage;

@@ -3,7 +3,6 @@ using System.Linq;
 using Quasar.GUI;
 using Quasar.GameUtils.Template;
 using Quasar.GUI.Controls;
-using Quasar.Font;
 using Microsoft.Xna.Framework;
 using Quasar.Input;
 using Quasar.Global;

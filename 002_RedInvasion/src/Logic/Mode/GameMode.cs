@@ -1,4 +1,4 @@
-namespace RedInvasion.Logic.Mode
+namespace PureDefense.Logic.Mode
 {
     enum GameMode
     {

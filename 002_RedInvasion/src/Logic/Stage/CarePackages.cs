@@ -1,6 +1,6 @@
 using System;
 
-namespace RedInvasion.Logic.Stage
+namespace PureDefense.Logic.Stage
 {
     enum CarePackages
     {

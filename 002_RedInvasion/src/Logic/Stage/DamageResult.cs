@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace RedInvasion.Logic.Stage
+namespace PureDefense.Logic.Stage
 {
     /// <summary>
     /// It represents not state of reached unit but a response from the certain 

@@ -1,4 +1,4 @@
-namespace RedInvasion.Logic.Stage
+namespace PureDefense.Logic.Stage
 {
     /// <summary>
     /// Explicit values keep the numbers stable; Paused and ShowingMessage come after Finished, so

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Quasar;
-using Quasar.GameUtils;
 using Microsoft.Xna.Framework.Graphics;
 using Quasar.Meshes;
 using Microsoft.Xna.Framework.Input;
