@@ -1,0 +1,197 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Quasar.Global;
+using Quasar.Input;
+
+namespace PureDefense.Logic.Stage
+{
+    /// <summary>
+    /// The player of a stage: money, lives and the cursor cell moved with the d-pad. a on an empty
+    /// cell opens the purchase wheel, then builds; a on a turret applies a waiting upgrade or
+    /// collects a solar plant; a on a helipad takes its care package.
+    /// </summary>
+    class Player
+    {
+        public enum PlayerStates { Playing, PurchaseMenu, BuildMode, ActivateCarePackageMode }
+
+        private Stage stage;
+        // The helipad of the package being aimed; it stays there until fired.
+        private Vector2 carePackageCell;
+
+        public PlayerIndex Owner { get; private set; }
+        public int Money { get; internal set; }
+        public int Lives { get; internal set; }
+        public Vector2 CurrentCell { get; private set; }
+        public PlayerStates State { get; private set; }
+        public Turret.TurretTypes SelectedTurretType { get; private set; }
+        public CarePackages CarePackageType { get; private set; }
+
+        public event Action OnShowTurretPurchaseScreen;
+        // Hides the wheel and gives the chosen type, TurretTypes.Count for none.
+        public event Func<Turret.TurretTypes> OnHideTurretPurchaseScreen;
+        public event Action<int> OnMoneySpent;
+
+        internal Player(Stage stage, int money, int lives)
+        {
+            this.stage = stage;
+            this.Owner = PlayerIndex.One;
+            this.Money = money;
+            this.Lives = lives;
+            this.CurrentCell = new Vector2(stage.Map.Size.X / 2, stage.Map.Size.Y / 2);
+        }
+
+        // On the map, an empty buildable cell, no turret and enough money.
+        public bool CanPlaceTurret(Vector2 cell, Turret.TurretTypes type)
+        {
+            return stage.Map.IsInside(new Point((int)cell.X, (int)cell.Y)) &&
+                stage.Map.Definition.Contents[(int)cell.X, (int)cell.Y] == MapDefinition.TileContents.Empty &&
+                stage.Map.GetTurret(cell) == null && Money >= GameGlobals.TurretPrice(type);
+        }
+
+        internal void Update()
+        {
+            Gamepad pad = Gamepad.Instance(Owner);
+            bool a = pad.JustPressed(Buttons.A);
+            bool b = pad.JustPressed(Buttons.B);
+
+            // The wheel takes the d-pad while it is open.
+            if (State != PlayerStates.PurchaseMenu)
+                MoveCursor(pad);
+
+            switch (State)
+            {
+                case PlayerStates.Playing:
+                    if (a)
+                        Interact();
+                    break;
+                case PlayerStates.PurchaseMenu:
+                    if (a || b)
+                    {
+                        Turret.TurretTypes chosen = OnHideTurretPurchaseScreen != null ? OnHideTurretPurchaseScreen() : Turret.TurretTypes.Count;
+                        State = PlayerStates.Playing;
+                        if (a && chosen != Turret.TurretTypes.Count)
+                        {
+                            SelectedTurretType = chosen;
+                            State = PlayerStates.BuildMode;
+                        }
+                    }
+                    break;
+                case PlayerStates.BuildMode:
+                    if (a && CanPlaceTurret(CurrentCell, SelectedTurretType))
+                    {
+                        Build();
+                        State = PlayerStates.Playing;
+                    }
+                    else if (b)
+                        State = PlayerStates.Playing;
+                    break;
+                case PlayerStates.ActivateCarePackageMode:
+                    if (a)
+                        FireCarePackage();
+                    if (a || b)
+                        State = PlayerStates.Playing;
+                    break;
+            }
+        }
+
+        private void MoveCursor(Gamepad pad)
+        {
+            Vector2 cell = CurrentCell;
+            if (pad.JustPressed(Buttons.DPadLeft)) cell.X--;
+            if (pad.JustPressed(Buttons.DPadRight)) cell.X++;
+            if (pad.JustPressed(Buttons.DPadUp)) cell.Y--;
+            if (pad.JustPressed(Buttons.DPadDown)) cell.Y++;
+            CurrentCell = Vector2.Clamp(cell, Vector2.Zero, new Vector2(stage.Map.Size.X - 1, stage.Map.Size.Y - 1));
+        }
+
+        private void Interact()
+        {
+            Turret turret = stage.Map.GetTurret(CurrentCell);
+            CarePackages package = stage.Map.GetCarePackage(CurrentCell);
+            if (turret != null)
+            {
+                if (turret.CanApplyUpgrades)
+                    turret.ApplyUpgrade();
+                else if (turret.IsSolarPlant)
+                    Money += turret.CollectResources();
+            }
+            else if (package != CarePackages.Count)
+            {
+                TakeCarePackage(package);
+            }
+            else if (stage.Map.Definition.Contents[(int)CurrentCell.X, (int)CurrentCell.Y] == MapDefinition.TileContents.Empty)
+            {
+                State = PlayerStates.PurchaseMenu;
+                if (OnShowTurretPurchaseScreen != null)
+                    OnShowTurretPurchaseScreen();
+            }
+        }
+
+        private void Build()
+        {
+            Turret turret = new Turret(stage, SelectedTurretType, CurrentCell);
+            stage.Turrets.Add(turret);
+            stage.Map.SetTurret(CurrentCell, turret);
+
+            int price = GameGlobals.TurretPrice(SelectedTurretType);
+            Money -= price;
+            if (OnMoneySpent != null)
+                OnMoneySpent(price);
+        }
+
+        #region Care packages
+        private void TakeCarePackage(CarePackages package)
+        {
+            // Random stands for one of the kinds before it.
+            if (package == CarePackages.Random)
+                package = (CarePackages)GameMath.Random.Next((int)CarePackages.Random);
+            CarePackageType = package;
+            carePackageCell = CurrentCell;
+
+            // Money and the spy plane act at once; the others wait on their helipad until fired.
+            if (package == CarePackages.Money)
+                Money += GameGlobals.CarePackageMoney;
+            else if (package == CarePackages.SpyPlane)
+                stage.StartSpyPlane();
+            else
+                State = PlayerStates.ActivateCarePackageMode;
+            stage.Map.SetCarePackage(CurrentCell, State == PlayerStates.ActivateCarePackageMode ? package : CarePackages.Count);
+        }
+
+        private void FireCarePackage()
+        {
+            stage.Map.SetCarePackage(carePackageCell, CarePackages.Count);
+            Vector2 center = CurrentCell * 10;
+            switch (CarePackageType)
+            {
+                case CarePackages.AirStrike:
+                    // Every enemy on the cursor's row or column.
+                    foreach (Enemy enemy in stage.Enemies)
+                    {
+                        if (Math.Round(enemy.Position.X / 10) == CurrentCell.X || Math.Round(enemy.Position.Y / 10) == CurrentCell.Y)
+                            enemy.Hit(GameGlobals.AirStrikeDamage);
+                    }
+                    break;
+                case CarePackages.Bombardment:
+                    stage.StartBombardment(center);
+                    break;
+                case CarePackages.EMP:
+                    foreach (Enemy enemy in stage.Enemies)
+                    {
+                        if (Vector2.Distance(enemy.Position, center) <= GameGlobals.EmpRange)
+                            enemy.ApplyEMP();
+                    }
+                    break;
+                case CarePackages.Experience:
+                    foreach (Turret turret in stage.Turrets)
+                    {
+                        if (Vector2.Distance(turret.Position, center) <= GameGlobals.ExperienceRange)
+                            turret.AddExperience(GameGlobals.ExperiencePackageAmount);
+                    }
+                    break;
+            }
+        }
+        #endregion
+    }
+}
