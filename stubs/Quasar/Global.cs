@@ -41,7 +41,7 @@ namespace Quasar.Global
     }
 
     /// <summary>
-    /// A node of a scene: a transform and children. Only visible elements update and draw.
+    /// A node of a scene: a transform and children. Only visible elements draw.
     /// </summary>
     public class Element : IDisposable
     {
@@ -62,10 +62,12 @@ namespace Quasar.Global
             children.Add(child);
         }
 
+        /// <summary>
+        /// Hidden elements update too (an item may show itself again); they just draw nothing.
+        /// </summary>
         public void Update()
         {
-            if (Visible)
-                DoUpdate();
+            DoUpdate();
         }
 
         protected virtual void DoUpdate()
