@@ -110,9 +110,11 @@ namespace Quasar.GameUtils.Game
             }
             Frame();
             pad.Pressed.Clear();
-            // A section asked for in this frame is shown before the screen is printed.
-            while (!exiting && (NextGameSection != null || NextGameSectionId >= 0))
+            // One more frame settles what the command changed, and a section asked for is shown,
+            // before the screen is printed.
+            do
                 Frame();
+            while (!exiting && (NextGameSection != null || NextGameSectionId >= 0));
         }
 
         private void Frame()

@@ -1,0 +1,98 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Microsoft.Xna.Framework;
+using PureDefense.Logic.Mode.Campaign;
+using PureDefense.Logic.Stage;
+using Quasar.GameUtils.Logic.Mode;
+using Xunit;
+
+namespace PureDefense.Tests
+{
+    /// <summary>
+    /// Levels played from the program's start to their results, and what follows them.
+    /// </summary>
+    public class PlayTests
+    {
+        private static Stage LastStage
+        {
+            get { return (Stage)GameManager.CurrentGame.Stage; }
+        }
+
+        [Fact]
+        public void ALevelWonWithTwoTurretTypesSpendsThenEarnsAndCountsItsMedals()
+        {
+            string printed = Play.Game(Play.Lines(Play.FirstLevel, Play.TwoTurrets, Play.ToTheEnd, new[] { "b" }));
+            Assert.Equal(new[] { Turret.TurretTypes.Standard, Turret.TurretTypes.Cannon }, LastStage.Turrets.Select(t => t.TurretType));
+            Assert.Contains("-200$", printed);
+            Assert.Contains("[Results]\nBattle outcome\nϫϫ", printed);
+            Assert.Contains("Ϸ Survive every wave.", printed);
+            Assert.Contains("Victory", printed);
+            Assert.True(LastStage.Player.Money > 0);
+            int medals = int.Parse(Regex.Match(Play.LastScreen(printed), "Medals: (\\d) of 9").Groups[1].Value);
+            Assert.True(medals >= 2);
+        }
+
+        [Fact]
+        public void EnemiesLetThroughFailTheLivesObjective()
+        {
+            string printed = Play.Game(Play.Lines(Play.FirstLevel, Play.ToTheEnd));
+            Assert.Equal(20 - 12, LastStage.Player.Lives);
+            Assert.Contains("Victory", printed);
+            Assert.Contains("ϸ Keep at least 18 lives.", printed);
+        }
+
+        [Fact]
+        public void ALevelLostGivesNoMedalAndGoesOnToTheLevelSelect()
+        {
+            string printed = Play.Game("a", "a", "down", "a", "a", "wait 3600", "wait 3600", "a");
+            Assert.Equal(0, LastStage.Player.Lives);
+            Assert.Contains("Defeat", printed);
+            Assert.Contains("ϬϬϬ", printed);
+            Assert.Contains("[Campaign]\n  World 1 >", Play.LastScreen(printed));
+        }
+
+        [Fact]
+        public void TheResultsContinueToTheNextLevelRetryOrGoBack()
+        {
+            string[] won = Play.Lines(Play.FirstLevel, Play.ToTheEnd);
+            Assert.Contains("A longer road and faster troops.", Play.LastScreen(Play.Game(Play.Lines(won, new[] { "a" }))));
+            Assert.Contains("Enemy scouts are coming down the road.", Play.LastScreen(Play.Game(Play.Lines(won, new[] { "x" }))));
+            Assert.Contains("[Campaign]\n  World 1 >", Play.LastScreen(Play.Game(Play.Lines(won, new[] { "b" }))));
+        }
+
+        [Fact]
+        public void AnUpgradeIsAppliedOnTheTurret()
+        {
+            Play.Game(Play.Lines(Play.FirstLevel, new[] { "up", "left", "a", "a", "a", "wait 1080", "a" }));
+            Assert.Equal(1, LastStage.Turrets[0].UpgradeLevel);
+        }
+
+        [Fact]
+        public void ACarePackageIsTakenFromTheHelipad()
+        {
+            // World 1's second level: its helipad is three cells left and one up of the cursor.
+            Play.Game("a", "a", "down", "a", "a", "left", "left", "left", "up", "wait 1900", "a", "a");
+            Assert.Equal(Player.PlayerStates.Playing, LastStage.Player.State);
+            Assert.Equal(CarePackages.Count, LastStage.Map.GetCarePackage(new Vector2(4, 3)));
+        }
+
+        [Fact]
+        public void ALockedWorldOpensOnceEnoughMedalsAreEarned()
+        {
+            string[] thirdWorld = { "a", "right", "right", "a" };
+            if (CampaignUnlockData.Instance.TotalMedals < 8)
+                Assert.Contains("[Locked]", Play.LastScreen(Play.Game(thirdWorld)));
+            try
+            {
+                foreach (LevelDefinition level in WorldDefinitionManager.GetWorld(1).Levels)
+                    CampaignUnlockData.Instance.RecordMedals(level, 3);
+                Assert.Contains("[Campaign]\n> Level 1\n  Level 2\n  Level 3", Play.LastScreen(Play.Game(thirdWorld)));
+            }
+            finally
+            {
+                // The other tests find the second world's medals as a new game has them.
+                System.Array.Clear(CampaignUnlockData.Instance.GetWorldData(1).LevelMedals);
+            }
+        }
+    }
+}
