@@ -134,36 +134,28 @@ namespace Quasar.Meshes.Text
         public static Library<BitmapFont> Fonts { get; } = new Library<BitmapFont>(name => new BitmapFont(name));
     }
 
+    /// <summary>
+    /// Where and how a text is laid out; nothing is drawn, so nothing of it is kept.
+    /// </summary>
     public class TextDrawProperties
     {
-        public Vector2 Position { get; }
-        public HorizontalAlignment Alignment { get; }
-
         public TextDrawProperties(HorizontalAlignment alignment)
-            : this(Vector2.Zero, alignment)
         {
         }
 
         public TextDrawProperties(Vector2 position, HorizontalAlignment alignment)
         {
-            Position = position;
-            Alignment = alignment;
         }
     }
 
-    public class TextBoxDrawProperties : TextDrawProperties
+    public class TextBoxDrawProperties
     {
-        public LayoutData Box { get; }
-
         public TextBoxDrawProperties(HorizontalAlignment alignment, LayoutData box)
-            : this(alignment, box, 1f, VerticalAlignment.Top)
         {
         }
 
         public TextBoxDrawProperties(HorizontalAlignment alignment, LayoutData box, float scale, VerticalAlignment verticalAlignment)
-            : base(box.position, alignment)
         {
-            Box = box;
         }
     }
 
@@ -174,12 +166,10 @@ namespace Quasar.Meshes.Text
     {
         public StringBuilder StringBuilder { get; } = new StringBuilder();
         public float Scale { get; set; } = 1f;
-        public BitmapFont Font { get; }
 
         public TextMesh(BitmapFont font, TextDrawProperties properties, int capacity, bool dynamic = false)
             : base("Text")
         {
-            Font = font;
         }
 
         public string Text
@@ -196,7 +186,7 @@ namespace Quasar.Meshes.Text
         public float LineSpacing { get; set; } = 1f;
 
         public TextBoxMesh(BitmapFont font, TextBoxDrawProperties properties, int capacity)
-            : base(font, properties, capacity)
+            : base(font, null, capacity)
         {
         }
     }

@@ -16,7 +16,6 @@ namespace Quasar.Render
     {
         private readonly List<Scene> sources = new List<Scene>();
 
-        public bool UsesRenderTarget { get; }
         public bool MustClearColor { get; set; }
         public bool MustClearDepth { get; set; }
         public Color BackgroundColor { get; set; }
@@ -25,7 +24,6 @@ namespace Quasar.Render
 
         public RenderPass2D(bool usesRenderTarget)
         {
-            UsesRenderTarget = usesRenderTarget;
         }
 
         public static RenderTarget2D CreateRenderTarget()
@@ -98,26 +96,22 @@ namespace Quasar.GameUtils.Render
 
     public class FakeDOFRenderProcess : RenderProcess
     {
-        public Texture2D Source { get; }
         public Vector2 BaseDistance { get; set; }
         public Vector2 Aperture { get; set; }
 
         public FakeDOFRenderProcess(Texture2D source)
             : base(new RenderPass2D(true))
         {
-            Source = source;
         }
     }
 
     public class BlurRenderProcess : RenderProcess
     {
-        public Texture2D Source { get; }
         public float Blur { get; set; }
 
         public BlurRenderProcess(Texture2D source)
             : base(new RenderPass2D(true))
         {
-            Source = source;
         }
     }
 }
@@ -152,13 +146,9 @@ namespace Quasar.Effects
         }
 
         public Quad PostProcess { get; } = new Quad();
-        public Texture2D Texture { get; }
-        public Shader Shader { get; }
 
         public PostprocessScene(Texture2D texture, Shader shader)
         {
-            Texture = texture;
-            Shader = shader;
         }
     }
 }

@@ -90,7 +90,8 @@ namespace PureDefense.Logic.Stage
 
         public void Resume()
         {
-            StageState = stateBeforePause;
+            if (StageState == StageState.Paused)
+                StageState = stateBeforePause;
         }
         #endregion
 
