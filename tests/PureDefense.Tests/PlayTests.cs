@@ -70,8 +70,12 @@ namespace PureDefense.Tests
         [Fact]
         public void ACarePackageIsTakenFromTheHelipad()
         {
-            // World 1's second level: its helipad is three cells left and one up of the cursor.
-            Play.Game("a", "a", "down", "a", "a", "left", "left", "left", "up", "wait 1900", "a", "a");
+            // World 1's second level: its helipad is three cells left and one up of the cursor, and
+            // a package lands on it after 30 s.
+            string[] toTheHelipad = { "a", "a", "down", "a", "a", "left", "left", "left", "up", "wait 1900" };
+            Play.Game(toTheHelipad);
+            Assert.NotEqual(CarePackages.Count, LastStage.Map.GetCarePackage(new Vector2(4, 3)));
+            Play.Game(Play.Lines(toTheHelipad, new[] { "a", "a" }));
             Assert.Equal(Player.PlayerStates.Playing, LastStage.Player.State);
             Assert.Equal(CarePackages.Count, LastStage.Map.GetCarePackage(new Vector2(4, 3)));
         }
