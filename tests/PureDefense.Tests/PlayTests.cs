@@ -83,20 +83,13 @@ namespace PureDefense.Tests
         [Fact]
         public void ALockedWorldOpensOnceEnoughMedalsAreEarned()
         {
-            string[] thirdWorld = { "a", "right", "right", "a" };
-            if (CampaignUnlockData.Instance.TotalMedals < 8)
-                Assert.Contains("[Locked]", Play.LastScreen(Play.Game(thirdWorld)));
-            try
-            {
-                foreach (LevelDefinition level in WorldDefinitionManager.GetWorld(1).Levels)
-                    CampaignUnlockData.Instance.RecordMedals(level, 3);
-                Assert.Contains("[Campaign]\n> Level 1\n  Level 2\n  Level 3", Play.LastScreen(Play.Game(thirdWorld)));
-            }
-            finally
-            {
-                // The other tests find the second world's medals as a new game has them.
-                System.Array.Clear(CampaignUnlockData.Instance.GetWorldData(1).LevelMedals);
-            }
+            // The first world's medals as a new game has them.
+            System.Array.Clear(CampaignUnlockData.Instance.GetWorldData(0).LevelMedals);
+            Assert.Contains("[Locked] This world needs 3 medals in all.", Play.LastScreen(Play.Game("a", "right", "a")));
+            // One basic turret wins the first level with all three medals.
+            string printed = Play.Game(Play.Lines(Play.FirstLevel, new[] { "up", "left", "a", "a", "a" }, Play.ToTheEnd, new[] { "b", "right", "a" }));
+            Assert.Contains("ϫϫϫ", printed);
+            Assert.Contains("[Campaign]\n> Level 1\n  Level 2\n  Level 3", Play.LastScreen(printed));
         }
     }
 }
