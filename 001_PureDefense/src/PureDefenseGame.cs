@@ -37,8 +37,6 @@ namespace PureDefense
                     return new Sections.HowToPlaySection(GameState.MainMenu);
                 case ExtendedGameState.WorldSelect:
                     return new LevelSelectSection();
-                case ExtendedGameState.Results:
-                    return new ResultsSection();
                 default:
                     return new MainMenuSection();
             }

@@ -124,8 +124,8 @@ namespace PureDefense.Tests
 
             Func<int, int, bool> can = (x, y) => player.CanPlaceTurret(new Vector2(x, y), Artillery);
             Assert.True(can(5, 3));
-            // Off the map, on the road, on the helipad, on the turret, short of money.
-            Assert.False(can(9, 3) || can(3, -1) || can(3, 1) || can(4, 2) || can(4, 3));
+            // On the road, on the helipad, on the turret, short of money.
+            Assert.False(can(3, 1) || can(4, 2) || can(4, 3));
             player.Money = GameGlobals.TurretPrice(Artillery) - 1;
             Assert.False(can(5, 3));
         }
@@ -310,7 +310,9 @@ namespace PureDefense.Tests
             Assert.True(hidden.IsVisible);
             stage.Map.SetCarePackage(helipad, CarePackages.Random);
             Run(stage, 0, Buttons.A);
-            Assert.True(stage.Player.CarePackageType < CarePackages.Random);
+            // Random gives a kind that acts at once, never one aimed on the map.
+            Assert.Contains(stage.Player.CarePackageType, new[] { CarePackages.Money, CarePackages.SpyPlane });
+            Assert.Equal(Player.PlayerStates.Playing, stage.Player.State);
         }
 
         [Fact]

@@ -85,7 +85,6 @@ namespace PureDefense.Logic
         }
 
         public const float BossLifeFactor = 8f;
-        public const int BossRewardFactor = 5;
         // Seconds between two enemies entering.
         public const float SpawnInterval = 1f;
         // Seconds a fallen enemy stays in Stage.Enemies.

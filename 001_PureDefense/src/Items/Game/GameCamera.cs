@@ -54,15 +54,14 @@ namespace PureDefense.Items.Game
                     eye = target + new Vector3(0, height, height * 0.25f);
                     break;
             }
-            // The camera's transform is the inverse of its view matrix.
-            cameraTransform.Matrix = Matrix.Invert(Matrix.CreateLookAt(eye, target, Vector3.Up));
+            cameraTransform.Matrix = Matrix.CreateLookAt(eye, target, Vector3.Up);
         }
 
         // Where a world point seen through camera falls on a 2D scene: pseudo back buffer units,
         // origin at the centre, Y up.
         public static Vector2 WorldToScreen(Camera camera, Vector3 position)
         {
-            Vector4 clip = Vector4.Transform(new Vector4(position, 1f), Matrix.Invert(camera.Transform.WorldMatrix) * camera.Projection);
+            Vector4 clip = Vector4.Transform(new Vector4(position, 1f), camera.Transform.WorldMatrix * camera.Projection);
             return new Vector2(clip.X / clip.W * Camera2D.PseudoBackBufferWidth / 2, clip.Y / clip.W * Camera2D.PseudoBackBufferHeight / 2);
         }
     }

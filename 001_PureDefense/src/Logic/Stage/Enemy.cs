@@ -162,7 +162,7 @@ namespace PureDefense.Logic.Stage
             Life = 0;
             IsAlive = false;
             DeathTime = Stage.Timer.TotalTimeSeconds;
-            Stage.Player.Money += GameGlobals.EnemyReward(SpawnData.Behavior) * (IsBoss ? GameGlobals.BossRewardFactor : 1);
+            Stage.Player.Money += GameGlobals.EnemyReward(SpawnData.Behavior);
             return DamageResult.Kill;
         }
 

@@ -41,11 +41,10 @@ namespace PureDefense.Logic.Stage
             this.CurrentCell = new Vector2(stage.Map.Size.X / 2, stage.Map.Size.Y / 2);
         }
 
-        // On the map, an empty buildable cell, no turret and enough money.
+        // An empty buildable cell, no turret and enough money.
         public bool CanPlaceTurret(Vector2 cell, Turret.TurretTypes type)
         {
-            return stage.Map.IsInside(new Point((int)cell.X, (int)cell.Y)) &&
-                stage.Map.Definition.Contents[(int)cell.X, (int)cell.Y] == MapDefinition.TileContents.Empty &&
+            return stage.Map.Definition.Contents[(int)cell.X, (int)cell.Y] == MapDefinition.TileContents.Empty &&
                 stage.Map.GetTurret(cell) == null && Money >= GameGlobals.TurretPrice(type);
         }
 
@@ -143,9 +142,9 @@ namespace PureDefense.Logic.Stage
         #region Care packages
         private void TakeCarePackage(CarePackages package)
         {
-            // Random stands for one of the kinds before it.
+            // Random stands for a kind that acts at once: the kinds played on the map are banned from it.
             if (package == CarePackages.Random)
-                package = (CarePackages)GameMath.Random.Next((int)CarePackages.Random);
+                package = GameMath.Random.Next(2) == 0 ? CarePackages.Money : CarePackages.SpyPlane;
             CarePackageType = package;
             carePackageCell = CurrentCell;
 
