@@ -53,17 +53,11 @@ namespace Quasar.Shaders
 {
     public class Shader
     {
-        public string Name { get; }
-
-        public Shader(string name)
-        {
-            Name = name;
-        }
     }
 
     public static class ShaderManager
     {
-        public static Library<Shader> Shaders { get; } = new Library<Shader>(name => new Shader(name));
+        public static Library<Shader> Shaders { get; } = new Library<Shader>(name => new Shader());
     }
 }
 
@@ -80,30 +74,25 @@ namespace Quasar.Particles
     }
 
     /// <summary>
-    /// A named particle system that keeps its emitters and shows nothing.
+    /// A particle system that shows nothing.
     /// </summary>
     public class ParticleSystem : Global.RenderItem
     {
-        private readonly List<ParticleEmitter> emitters = new List<ParticleEmitter>();
-
-        public string Name { get; }
         public Timer Timer { get; set; } = Timer.DefaultTimer;
         public Library<ParticleEmitter> Emitters { get; }
 
-        private ParticleSystem(string name)
+        private ParticleSystem()
         {
-            Name = name;
             Emitters = new Library<ParticleEmitter>(emitterName => new ParticleEmitter());
         }
 
         public static ParticleSystem Load(string name)
         {
-            return new ParticleSystem(name);
+            return new ParticleSystem();
         }
 
         public void AddParticleEmitter(ParticleEmitter emitter)
         {
-            emitters.Add(emitter);
         }
 
         public void Burst(Vector3 position)
@@ -116,29 +105,20 @@ namespace Quasar.Audios
 {
     public class Sound
     {
-        public string Name { get; }
-
-        public Sound(string name)
-        {
-            Name = name;
-        }
     }
 
     public static class SoundEffectManager
     {
-        public static Library<Sound> SoundEffects { get; } = new Library<Sound>(name => new Sound(name));
+        public static Library<Sound> SoundEffects { get; } = new Library<Sound>(name => new Sound());
     }
 
     /// <summary>
     /// Plays nothing: there is no sound device.
     /// </summary>
-    public class SimpleAudio : IDisposable
+    public class SimpleAudio
     {
-        public Sound Sound { get; }
-
         public SimpleAudio(Sound sound)
         {
-            Sound = sound;
         }
 
         public void Start()

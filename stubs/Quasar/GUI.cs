@@ -42,7 +42,6 @@ namespace Quasar.GUI
     {
         private Dialog dialog;
 
-        public string Name { get; }
         public string Title { get; }
         public GameTemplate Template { get; }
         public List<Control> Controls { get; } = new List<Control>();
@@ -52,7 +51,6 @@ namespace Quasar.GUI
 
         public Layout(string name, string title, GameTemplate template)
         {
-            Name = name;
             Title = title;
             Template = template;
         }
@@ -145,7 +143,6 @@ namespace Quasar.GUI
     {
         private readonly List<Button> buttons = new List<Button>();
 
-        public string Id { get; private set; }
         public Button ActiveControl { get; set; }
 
         public event Func<Group, PlayerIndex, bool> OnCancel;
@@ -157,7 +154,6 @@ namespace Quasar.GUI
 
         public void SetId(string id)
         {
-            Id = id;
         }
 
         internal void Add(Button button)

@@ -38,7 +38,7 @@ namespace Quasar.GameUtils.Game
     {
         private static readonly Dictionary<string, Buttons> commands = new Dictionary<string, Buttons>
         {
-            { "a", Buttons.A }, { "b", Buttons.B }, { "x", Buttons.X }, { "y", Buttons.Y }, { "start", Buttons.Start },
+            { "a", Buttons.A }, { "b", Buttons.B }, { "x", Buttons.X }, { "start", Buttons.Start },
             { "up", Buttons.DPadUp }, { "down", Buttons.DPadDown }, { "left", Buttons.DPadLeft }, { "right", Buttons.DPadRight }
         };
 
@@ -82,7 +82,6 @@ namespace Quasar.GameUtils.Game
                 Command(line.Trim().ToLowerInvariant());
                 Print();
             }
-            Dispose();
         }
 
         private void Command(string line)
@@ -105,7 +104,7 @@ namespace Quasar.GameUtils.Game
                 PlatformInterface.Instance.IsGuideVisible = !PlatformInterface.Instance.IsGuideVisible;
             else
             {
-                Console.Out.WriteLine("? a b x y start up down left right | wait N | unplug | plug | guide");
+                Console.Out.WriteLine("? a b x start up down left right | wait N | unplug | plug | guide");
                 return;
             }
             Frame();
@@ -163,19 +162,17 @@ namespace Quasar.GameUtils.Sections
     /// <summary>
     /// A screen of the game: its scenes, the render processes that draw them and its main loop.
     /// </summary>
-    public abstract class GameSection : IDisposable
+    public abstract class GameSection
     {
         private readonly List<Scene> scenes = new List<Scene>();
         private readonly List<RenderProcess> renderProcesses = new List<RenderProcess>();
 
         protected RenderPass2D mainRenderPass;
 
-        public int Id { get; }
         public RenderPass2D MainRenderPass { get { return mainRenderPass; } }
 
         protected GameSection(int id)
         {
-            Id = id;
         }
 
         public void AddScene(Scene scene, bool mainScene)
@@ -344,11 +341,8 @@ namespace Quasar.GameUtils.Config
     {
         private readonly Dictionary<string, ConfigParameter> items = new Dictionary<string, ConfigParameter>();
 
-        public string Title { get; }
-
         protected ConfigSection(string title)
         {
-            Title = title;
         }
 
         public void AddItem(ConfigParameter item)
@@ -383,8 +377,7 @@ namespace Quasar.GameUtils.Logic.Mode
 
     public enum GameModes
     {
-        Campaign = 0,
-        Endless = 1
+        Campaign = 0
     }
 
     /// <summary>

@@ -43,7 +43,7 @@ namespace Quasar.Global
     /// <summary>
     /// A node of a scene: a transform and children. Only visible elements draw.
     /// </summary>
-    public class Element : IDisposable
+    public class Element
     {
         private readonly List<Element> children = new List<Element>();
 

@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace Quasar.Input
 {
-    public enum ClickType { Left, Right }
+    public enum ClickType { }
 
     /// <summary>
     /// A pad; a button counts as pressed in the one frame its command runs. Only player one's pad

@@ -1,5 +1,4 @@
 // Stand-in for the Quasar engine (not the engine itself): blank meshes and fonts with fixed metrics.
-using System.Collections.Generic;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -10,7 +9,6 @@ namespace Quasar.Meshes
     public class XMesh : Mesh
     {
         public XMesh(string name)
-            : base(name)
         {
         }
     }
@@ -20,7 +18,7 @@ namespace Quasar.Meshes
         /// <summary>
         /// One shared mesh a name.
         /// </summary>
-        public static Library<Mesh> Meshes { get; } = new Library<Mesh>(name => new Mesh(name));
+        public static Library<Mesh> Meshes { get; } = new Library<Mesh>(name => new Mesh());
     }
 
     public class Sized2DRectangleMesh : Mesh
@@ -29,7 +27,6 @@ namespace Quasar.Meshes
         public float Rotation { get; set; }
 
         public Sized2DRectangleMesh(Vector2 size, Texture2D texture)
-            : base("Rectangle")
         {
             Size = size;
             Texture = texture;
@@ -47,7 +44,6 @@ namespace Quasar.Meshes
         public int[] TileIndices { get; set; }
 
         public TileMesh(Point tiles, Vector2 tileSize, Vector2 tilesInTexture, Texture2D texture)
-            : base("Tiles")
         {
             Texture = texture;
         }
@@ -56,7 +52,6 @@ namespace Quasar.Meshes
     public class BorderedRectangle : Mesh
     {
         public BorderedRectangle(Texture2D texture, Vector2 size, Vector2 offset, float[] borders, float[] textureBorders)
-            : base("BorderedRectangle")
         {
             Texture = texture;
             Offset = offset;
@@ -73,22 +68,17 @@ namespace Quasar.Meshes
             public Vector4 Diffuse;
         }
 
-        private readonly List<RectangleData> rectangles = new List<RectangleData>();
-
         public RectangleListMesh(int capacity, Texture2D texture)
-            : base("Rectangles")
         {
             Texture = texture;
         }
 
         public void ClearRectangles()
         {
-            rectangles.Clear();
         }
 
         public void AddRectangle(ref RectangleData data)
         {
-            rectangles.Add(data);
         }
 
         public void UpdateData()
@@ -101,7 +91,7 @@ namespace Quasar.Meshes.Text
 {
     public enum HorizontalAlignment { Left, Center, Right }
 
-    public enum VerticalAlignment { Top, Center, Bottom }
+    public enum VerticalAlignment { Center }
 
     /// <summary>
     /// A font with fixed metrics: every glyph 16 wide, lines 32 high.
@@ -119,19 +109,13 @@ namespace Quasar.Meshes.Text
             public Metrics this[char glyph] { get { return new Metrics { Width = 16, LineHeight = 32 }; } }
         }
 
-        public string Name { get; }
         public Glyphs CharInfo { get; } = new Glyphs();
         public Metrics FontInfo { get { return CharInfo[' ']; } }
-
-        public BitmapFont(string name)
-        {
-            Name = name;
-        }
     }
 
     public static class BitmapFontManager
     {
-        public static Library<BitmapFont> Fonts { get; } = new Library<BitmapFont>(name => new BitmapFont(name));
+        public static Library<BitmapFont> Fonts { get; } = new Library<BitmapFont>(name => new BitmapFont());
     }
 
     /// <summary>
@@ -168,7 +152,6 @@ namespace Quasar.Meshes.Text
         public float Scale { get; set; } = 1f;
 
         public TextMesh(BitmapFont font, TextDrawProperties properties, int capacity, bool dynamic = false)
-            : base("Text")
         {
         }
 

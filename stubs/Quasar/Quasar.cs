@@ -59,7 +59,7 @@ namespace Quasar
     /// <summary>
     /// A set of elements updated together; drawing it lists the texts of its visible items.
     /// </summary>
-    public class Scene : IDisposable
+    public class Scene
     {
         protected readonly List<Element> items = new List<Element>();
 
@@ -106,7 +106,6 @@ namespace Quasar
     /// </summary>
     public class Mesh
     {
-        public string Name { get; }
         public Material FirstMaterial { get; private set; } = new Material();
         public Shaders.Shader Shader { get; set; }
         public Vector3 Ambient { get; set; }
@@ -114,11 +113,6 @@ namespace Quasar
         public Vector2 Offset { get; set; }
         public bool UseXZCoords { get; set; }
         public float ZValue { get; set; }
-
-        public Mesh(string name)
-        {
-            Name = name;
-        }
 
         public Vector3 Diffuse
         {
@@ -161,11 +155,9 @@ namespace Quasar.Materials
         public float Shininess { get; set; }
         public float AlphaTest { get; set; }
         public Vector4 DiffuseWithAlpha { get; set; }
-        public bool ForcedAlpha { get; private set; }
 
         public void SetForcedAlpha(bool forced)
         {
-            ForcedAlpha = forced;
         }
 
         internal Material Clone()

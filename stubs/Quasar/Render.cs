@@ -1,6 +1,5 @@
 // Stand-in for the Quasar engine (not the engine itself): render passes and processes kept as the
 // game builds them; with no graphics device they draw nothing and their targets are null.
-using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -47,7 +46,7 @@ namespace Quasar.Render
         }
     }
 
-    public class RenderProcess : IDisposable
+    public class RenderProcess
     {
         public RenderPass2D FinalRenderPass { get; private set; }
         public bool Enabled { get; set; } = true;
