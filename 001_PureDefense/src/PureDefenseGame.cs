@@ -15,13 +15,24 @@ namespace PureDefense
     /// </summary>
     class PureDefenseGame : BaseGame
     {
-        public static RenderPass2D AntialiasPass { get; private set; }
-        public static GameConfigSection GameConfig { get; private set; }
+        private static RenderPass2D antialiasPass;
+
+        public static RenderPass2D AntialiasPass
+        {
+            get { return antialiasPass; }
+        }
+
+        private static GameConfigSection gameConfig;
+
+        public static GameConfigSection GameConfig
+        {
+            get { return gameConfig; }
+        }
 
         public PureDefenseGame()
         {
-            AntialiasPass = new RenderPass2D(true);
-            GameConfig = new GameConfigSection();
+            antialiasPass = new RenderPass2D(true);
+            gameConfig = new GameConfigSection();
             GoToMainMenu();
         }
 

@@ -15,7 +15,13 @@ namespace PureDefense.Scenes
     {
         public enum EFinishAction { Retry, NextLevel, Exit }
 
-        public Camera StageCamera { get; set; }
+        private Camera stageCamera;
+
+        public Camera StageCamera
+        {
+            get { return stageCamera; }
+            set { stageCamera = value; }
+        }
 
         public HUDScene(Stage stage)
         {

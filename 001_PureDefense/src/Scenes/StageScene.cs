@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Quasar;
 using Quasar.Particles;
 using PureDefense.Items.Game;
@@ -18,13 +17,18 @@ namespace PureDefense.Scenes
         private int turretCount;
         private Dictionary<Enemy, EnemyItem> enemyItems = new Dictionary<Enemy, EnemyItem>();
 
-        public GameCamera GameCamera { get; private set; }
+        private GameCamera gameCamera;
+
+        public GameCamera GameCamera
+        {
+            get { return gameCamera; }
+        }
 
         public StageScene(Stage stage)
         {
             this.stage = stage;
 
-            GameCamera = new GameCamera(stage);
+            this.gameCamera = new GameCamera(stage);
             Camera = GameCamera;
             // Held as an item so the scene moves it each update, before the items it looks at.
             Add(GameCamera);
@@ -55,7 +59,13 @@ namespace PureDefense.Scenes
                 }
             }
             // An enemy that left the stage takes its item with it.
-            foreach (Enemy enemy in enemyItems.Keys.Where(e => !stage.Enemies.Contains(e)).ToList())
+            List<Enemy> leftEnemies = new List<Enemy>();
+            foreach (Enemy enemy in enemyItems.Keys)
+            {
+                if (!stage.Enemies.Contains(enemy))
+                    leftEnemies.Add(enemy);
+            }
+            foreach (Enemy enemy in leftEnemies)
             {
                 Remove(enemyItems[enemy]);
                 enemyItems[enemy].Dispose();
@@ -65,7 +75,9 @@ namespace PureDefense.Scenes
             base.Update();
         }
 
-        // The base scene disposes the items; the lookup only needs emptying.
+        /// <summary>
+        /// The base scene disposes the items; the lookup only needs emptying.
+        /// </summary>
         public override void Dispose()
         {
             enemyItems.Clear();

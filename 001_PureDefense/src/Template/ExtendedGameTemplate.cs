@@ -10,7 +10,25 @@ namespace PureDefense.Template
     /// </summary>
     class ExtendedGameTemplate : GameTemplate
     {
-        public static readonly ExtendedGameTemplate Template = new ExtendedGameTemplate();
+        #region Singleton
+
+        private static ExtendedGameTemplate template;
+        public static ExtendedGameTemplate Template
+        {
+            get
+            {
+                if (template == null)
+                {
+                    template = new ExtendedGameTemplate();
+                }
+                return template;
+            }
+        }
+        #endregion
+
+        private ExtendedGameTemplate()
+        {
+        }
 
         public override RenderItem CreateControlItem(InteractiveControl control)
         {

@@ -57,8 +57,10 @@ namespace PureDefense.Items.Game
             cameraTransform.Matrix = Matrix.CreateLookAt(eye, target, Vector3.Up);
         }
 
-        // Where a world point seen through camera falls on a 2D scene: pseudo back buffer units,
-        // origin at the centre, Y up.
+        /// <summary>
+        /// Where a world point seen through camera falls on a 2D scene: pseudo back buffer units,
+        /// origin at the centre, Y up.
+        /// </summary>
         public static Vector2 WorldToScreen(Camera camera, Vector3 position)
         {
             Vector4 clip = Vector4.Transform(new Vector4(position, 1f), camera.Transform.WorldMatrix * camera.Projection);

@@ -20,7 +20,9 @@ namespace PureDefense.Items.Game
         private Stage stage;
         private Camera stageCamera;
         private RectangleListMesh markers;
-        // Where each enemy came in (world units) and when (stage seconds).
+        /// <summary>
+        /// Where each enemy came in (world units) and when (stage seconds).
+        /// </summary>
         private List<KeyValuePair<Vector3, float>> spawns = new List<KeyValuePair<Vector3, float>>();
 
         public SpawnedEnemiesItem(Stage stage, Camera stageCamera)
@@ -41,7 +43,11 @@ namespace PureDefense.Items.Game
         protected override void DoUpdate()
         {
             // Stage time, so the markers stand still while the stage is paused.
-            spawns.RemoveAll(s => stage.Timer.TimeSince(s.Value) > MarkerTime);
+            for (int i = spawns.Count - 1; i >= 0; i--)
+            {
+                if (stage.Timer.TimeSince(spawns[i].Value) > MarkerTime)
+                    spawns.RemoveAt(i);
+            }
 
             markers.ClearRectangles();
             var data = new RectangleListMesh.RectangleData();

@@ -20,7 +20,9 @@ namespace PureDefense.Items.Game
         private Vector3 spentAt;
         private float spentTime;
 
-        // camera, the 2D scene's own, is not needed: WorldToScreen already gives its units.
+        /// <summary>
+        /// camera, the 2D scene's own, is not needed: WorldToScreen already gives its units.
+        /// </summary>
         public SpentMoneyIndicatorItem(Stage stage, Camera stageCamera, Camera camera)
         {
             this.player = stage.Player;
