@@ -9,12 +9,16 @@ namespace PureDefense.Logic
     static class GameGlobals
     {
         #region Turrets
-        // By Turret.TurretTypes: Standard, Cannon, Gatling, AntiAir, Artillery, Freeze, Energy, Radar.
+        /// <summary>
+        /// By Turret.TurretTypes: Standard, Cannon, Gatling, AntiAir, Artillery, Freeze, Energy, Radar.
+        /// </summary>
         private static readonly int[] turretPrices = { 100, 200, 250, 150, 350, 200, 150, 150 };
         private static readonly float[] turretRanges = { 25, 25, 20, 35, 50, 18, 0, 30 };
         private static readonly float[] turretDamages = { 10, 40, 4, 15, 70, 2, 0, 0 };
         private static readonly float[] turretFireIntervals = { 0.6f, 1.5f, 0.12f, 0.5f, 3f, 1f, 0, 0 };
-        // Experience a turret needs in all for its next upgrade, by its upgrade level.
+        /// <summary>
+        /// Experience a turret needs in all for its next upgrade, by its upgrade level.
+        /// </summary>
         private static readonly int[] upgradeExperience = { 3, 8, 15 };
 
         public static int TurretPrice(Turret.TurretTypes type)
@@ -27,7 +31,9 @@ namespace PureDefense.Logic
             return turretRanges[(int)type];
         }
 
-        // A shot's damage at upgrade level 0.
+        /// <summary>
+        /// A shot's damage at upgrade level 0.
+        /// </summary>
         public static float TurretDamage(Turret.TurretTypes type)
         {
             return turretDamages[(int)type];
@@ -45,18 +51,24 @@ namespace PureDefense.Logic
 
         public const int MaxUpgradeLevel = 3;
         public const int KillExperience = 1;
-        // Range and damage grow by these parts of the default per upgrade level.
+        /// <summary>
+        /// Range and damage grow by these parts of the default per upgrade level.
+        /// </summary>
         public const float UpgradeRangeBonus = 0.15f;
         public const float UpgradeDamageBonus = 0.3f;
         public const float FreezeSlowdown = 0.5f;
         public const float FreezeTime = 2f;
-        // Money a second, up to the capacity.
+        /// <summary>
+        /// Money a second, up to the capacity.
+        /// </summary>
         public const float SolarPlantRate = 10f;
         public const float SolarPlantCapacity = 500f;
         #endregion
 
         #region Enemies
-        // By Enemy.EnemyBehavior: Standard, Fast, Hard, FlyingLight, FlyingHeavy.
+        /// <summary>
+        /// By Enemy.EnemyBehavior: Standard, Fast, Hard, FlyingLight, FlyingHeavy.
+        /// </summary>
         private static readonly float[] enemyLives = { 40, 25, 120, 30, 100 };
         private static readonly float[] enemySpeeds = { 8, 16, 5, 12, 7 };
         private static readonly int[] enemyRewards = { 10, 12, 25, 15, 30 };
@@ -66,28 +78,38 @@ namespace PureDefense.Logic
             return enemyLives[(int)behavior];
         }
 
-        // World units a second.
+        /// <summary>
+        /// World units a second.
+        /// </summary>
         public static float EnemySpeed(Enemy.EnemyBehavior behavior)
         {
             return enemySpeeds[(int)behavior];
         }
 
-        // Money for a kill.
+        /// <summary>
+        /// Money for a kill.
+        /// </summary>
         public static int EnemyReward(Enemy.EnemyBehavior behavior)
         {
             return enemyRewards[(int)behavior];
         }
 
-        // Stealthy enemies are hidden unless under a spy plane or within a radar's range.
+        /// <summary>
+        /// Stealthy enemies are hidden unless under a spy plane or within a radar's range.
+        /// </summary>
         public static bool IsEnemyStealthy(Enemy.EnemyBehavior behavior)
         {
             return behavior == Enemy.EnemyBehavior.Fast;
         }
 
         public const float BossLifeFactor = 8f;
-        // Seconds between two enemies entering.
+        /// <summary>
+        /// Seconds between two enemies entering.
+        /// </summary>
         public const float SpawnInterval = 1f;
-        // Seconds a fallen enemy stays in Stage.Enemies.
+        /// <summary>
+        /// Seconds a fallen enemy stays in Stage.Enemies.
+        /// </summary>
         public const float CorpseTime = 1f;
         #endregion
 
@@ -96,10 +118,14 @@ namespace PureDefense.Logic
         public const int CarePackageMoney = 200;
         public const float SpyPlaneTime = 20f;
         public const float AirStrikeDamage = 80f;
-        // Ranges are the ones PlayerItem draws.
+        /// <summary>
+        /// Ranges are the ones PlayerItem draws.
+        /// </summary>
         public const float BombardmentRange = 25f;
         public const float BombardmentTime = 4f;
-        // Damage a second while it lasts.
+        /// <summary>
+        /// Damage a second while it lasts.
+        /// </summary>
         public const float BombardmentDamage = 30f;
         public const float EmpRange = 20f;
         public const float EmpTime = 5f;
@@ -107,7 +133,9 @@ namespace PureDefense.Logic
         public const int ExperiencePackageAmount = 5;
         #endregion
 
-        // Seconds from the end of play to Finished.
+        /// <summary>
+        /// Seconds from the end of play to Finished.
+        /// </summary>
         public const float EndingTime = 2f;
     }
 }

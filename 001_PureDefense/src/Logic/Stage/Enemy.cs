@@ -27,24 +27,78 @@ namespace PureDefense.Logic.Stage
             }
         }
 
-        // The road cell walked to next and its world position; for fliers, the base's.
+        /// <summary>
+        /// The road cell walked to next and its world position; for fliers, the base's.
+        /// </summary>
         private Point nextCell;
         private Vector2 target;
         private float frozenUntil, empUntil;
+        private Stage stage;
+        private EnemySpawnData spawnData;
+        private Vector2 position;
+        private Vector2 currentSpeed;
+        private float distanceToBase;
+        private float life;
+        private float maxLife;
+        private bool isAlive;
+        private float deathTime;
 
-        public Stage Stage { get; private set; }
-        public EnemySpawnData SpawnData { get; private set; }
-        public Vector2 Position { get; private set; }
-        // World units a second; kept while the enemy is held, so it keeps its heading.
-        public Vector2 CurrentSpeed { get; private set; }
-        // World units left to the base, along the road for ground enemies.
-        public float DistanceToBase { get; private set; }
-        public float Life { get; private set; }
-        public float MaxLife { get; private set; }
-        // False once killed or at the base.
-        public bool IsAlive { get; private set; }
-        // Stage time in seconds when it was killed or reached the base.
-        public float DeathTime { get; private set; }
+        public Stage Stage
+        {
+            get { return stage; }
+        }
+
+        public EnemySpawnData SpawnData
+        {
+            get { return spawnData; }
+        }
+
+        public Vector2 Position
+        {
+            get { return position; }
+        }
+
+        /// <summary>
+        /// World units a second; kept while the enemy is held, so it keeps its heading.
+        /// </summary>
+        public Vector2 CurrentSpeed
+        {
+            get { return currentSpeed; }
+        }
+
+        /// <summary>
+        /// World units left to the base, along the road for ground enemies.
+        /// </summary>
+        public float DistanceToBase
+        {
+            get { return distanceToBase; }
+        }
+
+        public float Life
+        {
+            get { return life; }
+        }
+
+        public float MaxLife
+        {
+            get { return maxLife; }
+        }
+
+        /// <summary>
+        /// False once killed or at the base.
+        /// </summary>
+        public bool IsAlive
+        {
+            get { return isAlive; }
+        }
+
+        /// <summary>
+        /// Stage time in seconds when it was killed or reached the base.
+        /// </summary>
+        public float DeathTime
+        {
+            get { return deathTime; }
+        }
 
         public bool IsBoss
         {
@@ -66,23 +120,31 @@ namespace PureDefense.Logic.Stage
             get { return Stage.Timer.TotalTimeSeconds < empUntil; }
         }
 
-        // Stealthy kinds show only under a spy plane or within a radar's range.
+        /// <summary>
+        /// Stealthy kinds show only under a spy plane or within a radar's range.
+        /// </summary>
         public bool IsVisible
         {
             get
             {
-                return !GameGlobals.IsEnemyStealthy(SpawnData.Behavior) || Stage.IsSpyPlaneActive ||
-                    Stage.Turrets.Exists(t => t.TurretType == Turret.TurretTypes.Radar && Vector2.Distance(t.Position, Position) <= t.Range);
+                if (!GameGlobals.IsEnemyStealthy(SpawnData.Behavior) || Stage.IsSpyPlaneActive)
+                    return true;
+                foreach (Turret t in Stage.Turrets)
+                {
+                    if (t.TurretType == Turret.TurretTypes.Radar && Vector2.Distance(t.Position, Position) <= t.Range)
+                        return true;
+                }
+                return false;
             }
         }
 
-        internal Enemy(Stage stage, EnemySpawnData spawnData, Point gate)
+        public Enemy(Stage stage, EnemySpawnData spawnData, Point gate)
         {
-            this.Stage = stage;
-            this.SpawnData = spawnData;
-            MaxLife = Life = GameGlobals.EnemyLife(spawnData.Behavior) * (IsBoss ? GameGlobals.BossLifeFactor : 1);
-            IsAlive = true;
-            Position = ToWorld(gate);
+            this.stage = stage;
+            this.spawnData = spawnData;
+            this.maxLife = this.life = GameGlobals.EnemyLife(spawnData.Behavior) * (IsBoss ? GameGlobals.BossLifeFactor : 1);
+            this.isAlive = true;
+            this.position = ToWorld(gate);
             if (IsFlying)
             {
                 target = ToWorld(stage.Map.Bases[0]);
@@ -106,7 +168,7 @@ namespace PureDefense.Logic.Stage
             return new Vector2(cell.X, cell.Y) * 10;
         }
 
-        internal void Update(float seconds)
+        public void Update(float seconds)
         {
             if (!IsAlive)
                 return;
@@ -122,7 +184,7 @@ namespace PureDefense.Logic.Stage
             float step = speed * seconds;
             if (toTarget.Length() <= step)
             {
-                Position = target;
+                position = target;
                 if (IsFlying || Stage.Map.Distance(nextCell) == 0)
                 {
                     ReachBase();
@@ -134,44 +196,46 @@ namespace PureDefense.Logic.Stage
             }
             else
             {
-                Position += Vector2.Normalize(toTarget) * step;
+                position += Vector2.Normalize(toTarget) * step;
             }
 
             if (speed > 0)
-                CurrentSpeed = Vector2.Normalize(toTarget) * speed;
-            DistanceToBase = Vector2.Distance(target, Position) + (IsFlying ? 0 : Stage.Map.Distance(nextCell) * 10);
+                currentSpeed = Vector2.Normalize(toTarget) * speed;
+            distanceToBase = Vector2.Distance(target, Position) + (IsFlying ? 0 : Stage.Map.Distance(nextCell) * 10);
         }
 
         private void ReachBase()
         {
-            IsAlive = false;
-            DeathTime = Stage.Timer.TotalTimeSeconds;
-            DistanceToBase = 0;
+            isAlive = false;
+            deathTime = Stage.Timer.TotalTimeSeconds;
+            distanceToBase = 0;
             Stage.Player.Lives = Math.Max(0, Stage.Player.Lives - 1);
         }
 
-        // The killing hit pays the player, whatever dealt it.
+        /// <summary>
+        /// The killing hit pays the player, whatever dealt it.
+        /// </summary>
         public DamageResult Hit(float damage)
         {
             if (!IsAlive)
                 return DamageResult.Ignored;
-            Life -= damage;
+            life -= damage;
             if (Life > 0)
                 return DamageResult.Hit;
 
-            Life = 0;
-            IsAlive = false;
-            DeathTime = Stage.Timer.TotalTimeSeconds;
+            life = 0;
+            isAlive = false;
+            deathTime = Stage.Timer.TotalTimeSeconds;
             Stage.Player.Money += GameGlobals.EnemyReward(SpawnData.Behavior);
             return DamageResult.Kill;
         }
 
-        internal void Freeze()
+        public void Freeze()
         {
             frozenUntil = Stage.Timer.TotalTimeSeconds + GameGlobals.FreezeTime;
         }
 
-        internal void ApplyEMP()
+        public void ApplyEMP()
         {
             empUntil = Stage.Timer.TotalTimeSeconds + GameGlobals.EmpTime;
         }

@@ -14,29 +14,46 @@ namespace PureDefense.Logic.Stage
         private static readonly Point[] directions = { new Point(1, 0), new Point(-1, 0), new Point(0, 1), new Point(0, -1) };
 
         private Turret[,] turrets;
-        // Steps to the nearest base along the road; -1 off the road.
+        /// <summary>
+        /// Steps to the nearest base along the road; -1 off the road.
+        /// </summary>
         private int[,] distances;
         private List<Point> helipads = new List<Point>();
         private Dictionary<Point, CarePackages> carePackages = new Dictionary<Point, CarePackages>();
+        private MapDefinition definition;
+        private List<Point> gates;
+        private List<Point> bases;
 
-        public MapDefinition Definition { get; private set; }
+        public MapDefinition Definition
+        {
+            get { return definition; }
+        }
 
         public Point Size
         {
             get { return Definition.Size; }
         }
 
-        // Walkable cells on the map's border, where enemies enter.
-        internal List<Point> Gates { get; private set; }
-        internal List<Point> Bases { get; private set; }
-
-        internal Map(MapDefinition definition)
+        /// <summary>
+        /// Walkable cells on the map's border, where enemies enter.
+        /// </summary>
+        public List<Point> Gates
         {
-            this.Definition = definition;
-            turrets = new Turret[Size.X, Size.Y];
-            distances = new int[Size.X, Size.Y];
-            Gates = new List<Point>();
-            Bases = new List<Point>();
+            get { return gates; }
+        }
+
+        public List<Point> Bases
+        {
+            get { return bases; }
+        }
+
+        public Map(MapDefinition definition)
+        {
+            this.definition = definition;
+            this.turrets = new Turret[Size.X, Size.Y];
+            this.distances = new int[Size.X, Size.Y];
+            this.gates = new List<Point>();
+            this.bases = new List<Point>();
 
             Queue<Point> open = new Queue<Point>();
             for (int x = 0; x < Size.X; x++)
@@ -79,20 +96,24 @@ namespace PureDefense.Logic.Stage
             }
         }
 
-        internal bool IsInside(Point cell)
+        private bool IsInside(Point cell)
         {
             return cell.X >= 0 && cell.Y >= 0 && cell.X < Size.X && cell.Y < Size.Y;
         }
 
         #region Road
-        // Steps along the road from the cell to the nearest base (0 on a base).
-        internal int Distance(Point cell)
+        /// <summary>
+        /// Steps along the road from the cell to the nearest base (0 on a base).
+        /// </summary>
+        public int Distance(Point cell)
         {
             return distances[cell.X, cell.Y];
         }
 
-        // The neighbouring road cell one step nearer a base.
-        internal Point NextCell(Point cell)
+        /// <summary>
+        /// The neighbouring road cell one step nearer a base.
+        /// </summary>
+        public Point NextCell(Point cell)
         {
             foreach (Point d in directions)
             {
@@ -110,22 +131,26 @@ namespace PureDefense.Logic.Stage
             return turrets[(int)cell.X, (int)cell.Y];
         }
 
-        internal void SetTurret(Vector2 cell, Turret turret)
+        public void SetTurret(Vector2 cell, Turret turret)
         {
             turrets[(int)cell.X, (int)cell.Y] = turret;
         }
         #endregion
 
         #region Care packages
-        // The package on the cell, or CarePackages.Count for none.
-        internal CarePackages GetCarePackage(Vector2 cell)
+        /// <summary>
+        /// The package on the cell, or CarePackages.Count for none.
+        /// </summary>
+        public CarePackages GetCarePackage(Vector2 cell)
         {
             CarePackages package;
             return carePackages.TryGetValue(new Point((int)cell.X, (int)cell.Y), out package) ? package : CarePackages.Count;
         }
 
-        // Puts a package on the cell; CarePackages.Count clears it.
-        internal void SetCarePackage(Vector2 cell, CarePackages package)
+        /// <summary>
+        /// Puts a package on the cell; CarePackages.Count clears it.
+        /// </summary>
+        public void SetCarePackage(Vector2 cell, CarePackages package)
         {
             Point p = new Point((int)cell.X, (int)cell.Y);
             if (package == CarePackages.Count)
@@ -134,10 +159,17 @@ namespace PureDefense.Logic.Stage
                 carePackages[p] = package;
         }
 
-        // Lands a package of a random kind on a free helipad, if there is one.
-        internal void DropCarePackage()
+        /// <summary>
+        /// Lands a package of a random kind on a free helipad, if there is one.
+        /// </summary>
+        public void DropCarePackage()
         {
-            List<Point> free = helipads.FindAll(h => !carePackages.ContainsKey(h));
+            List<Point> free = new List<Point>();
+            foreach (Point h in helipads)
+            {
+                if (!carePackages.ContainsKey(h))
+                    free.Add(h);
+            }
             if (free.Count > 0)
                 carePackages[free[GameMath.Random.Next(free.Count)]] = (CarePackages)GameMath.Random.Next((int)CarePackages.Count);
         }

@@ -17,13 +17,23 @@ namespace PureDefense.Logic.Stage
             Decoration
         }
 
-        public Point Size { get; private set; }
-        public TileContents[,] Contents { get; private set; }
+        private Point size;
+        private TileContents[,] contents;
+
+        public Point Size
+        {
+            get { return size; }
+        }
+
+        public TileContents[,] Contents
+        {
+            get { return contents; }
+        }
 
         public MapDefinition(TileContents[,] contents)
         {
-            this.Contents = contents;
-            this.Size = new Point(contents.GetLength(0), contents.GetLength(1));
+            this.contents = contents;
+            this.size = new Point(contents.GetLength(0), contents.GetLength(1));
         }
     }
 }

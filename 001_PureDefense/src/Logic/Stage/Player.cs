@@ -16,39 +16,81 @@ namespace PureDefense.Logic.Stage
         public enum PlayerStates { Playing, PurchaseMenu, BuildMode, ActivateCarePackageMode }
 
         private Stage stage;
-        // The helipad of the package being aimed; it stays there until fired.
+        /// <summary>
+        /// The helipad of the package being aimed; it stays there until fired.
+        /// </summary>
         private Vector2 carePackageCell;
+        private PlayerIndex owner;
+        private int money;
+        private int lives;
+        private Vector2 currentCell;
+        private PlayerStates state;
+        private Turret.TurretTypes selectedTurretType;
+        private CarePackages carePackageType;
 
-        public PlayerIndex Owner { get; private set; }
-        public int Money { get; internal set; }
-        public int Lives { get; internal set; }
-        public Vector2 CurrentCell { get; private set; }
-        public PlayerStates State { get; private set; }
-        public Turret.TurretTypes SelectedTurretType { get; private set; }
-        public CarePackages CarePackageType { get; private set; }
+        public PlayerIndex Owner
+        {
+            get { return owner; }
+        }
+
+        public int Money
+        {
+            get { return money; }
+            set { money = value; }
+        }
+
+        public int Lives
+        {
+            get { return lives; }
+            set { lives = value; }
+        }
+
+        public Vector2 CurrentCell
+        {
+            get { return currentCell; }
+        }
+
+        public PlayerStates State
+        {
+            get { return state; }
+        }
+
+        public Turret.TurretTypes SelectedTurretType
+        {
+            get { return selectedTurretType; }
+        }
+
+        public CarePackages CarePackageType
+        {
+            get { return carePackageType; }
+        }
 
         public event Action OnShowTurretPurchaseScreen;
-        // Hides the wheel and gives the chosen type, TurretTypes.Count for none.
+        /// <summary>
+        /// Hides the wheel and gives the chosen type, TurretTypes.Count for none.
+        /// </summary>
         public event Func<Turret.TurretTypes> OnHideTurretPurchaseScreen;
         public event Action<int> OnMoneySpent;
 
-        internal Player(Stage stage, int money, int lives)
+        public Player(Stage stage, int money, int lives)
         {
             this.stage = stage;
-            this.Owner = PlayerIndex.One;
-            this.Money = money;
-            this.Lives = lives;
-            this.CurrentCell = new Vector2(stage.Map.Size.X / 2, stage.Map.Size.Y / 2);
+            this.owner = PlayerIndex.One;
+            this.money = money;
+            this.lives = lives;
+            this.currentCell = new Vector2(stage.Map.Size.X / 2, stage.Map.Size.Y / 2);
         }
 
-        // An empty buildable cell, no turret and enough money.
+        /// <summary>
+        /// An empty buildable cell, no turret and enough money.
+        /// </summary>
         public bool CanPlaceTurret(Vector2 cell, Turret.TurretTypes type)
         {
             return stage.Map.Definition.Contents[(int)cell.X, (int)cell.Y] == MapDefinition.TileContents.Empty &&
                 stage.Map.GetTurret(cell) == null && Money >= GameGlobals.TurretPrice(type);
         }
 
-        internal void Update()
+        public void Update()
         {
             Gamepad pad = Gamepad.Instance(Owner);
             bool a = pad.JustPressed(Buttons.A);
@@ -68,11 +110,11 @@ namespace PureDefense.Logic.Stage
                     if (a || b)
                     {
                         Turret.TurretTypes chosen = OnHideTurretPurchaseScreen != null ? OnHideTurretPurchaseScreen() : Turret.TurretTypes.Count;
-                        State = PlayerStates.Playing;
+                        state = PlayerStates.Playing;
                         if (a && chosen != Turret.TurretTypes.Count)
                         {
-                            SelectedTurretType = chosen;
-                            State = PlayerStates.BuildMode;
+                            selectedTurretType = chosen;
+                            state = PlayerStates.BuildMode;
                         }
                     }
                     break;
@@ -80,16 +122,16 @@ namespace PureDefense.Logic.Stage
                     if (a && CanPlaceTurret(CurrentCell, SelectedTurretType))
                     {
                         Build();
-                        State = PlayerStates.Playing;
+                        state = PlayerStates.Playing;
                     }
                     else if (b)
-                        State = PlayerStates.Playing;
+                        state = PlayerStates.Playing;
                     break;
                 case PlayerStates.ActivateCarePackageMode:
                     if (a)
                         FireCarePackage();
                     if (a || b)
-                        State = PlayerStates.Playing;
+                        state = PlayerStates.Playing;
                     break;
             }
         }
@@ -101,7 +143,7 @@ namespace PureDefense.Logic.Stage
             if (pad.JustPressed(Buttons.DPadRight)) cell.X++;
             if (pad.JustPressed(Buttons.DPadUp)) cell.Y--;
             if (pad.JustPressed(Buttons.DPadDown)) cell.Y++;
-            CurrentCell = Vector2.Clamp(cell, Vector2.Zero, new Vector2(stage.Map.Size.X - 1, stage.Map.Size.Y - 1));
+            currentCell = Vector2.Clamp(cell, Vector2.Zero, new Vector2(stage.Map.Size.X - 1, stage.Map.Size.Y - 1));
         }
 
         private void Interact()
@@ -113,7 +155,7 @@ namespace PureDefense.Logic.Stage
                 if (turret.CanApplyUpgrades)
                     turret.ApplyUpgrade();
                 else if (turret.IsSolarPlant)
-                    Money += turret.CollectResources();
+                    money += turret.CollectResources();
             }
             else if (package != CarePackages.Count)
             {
@@ -121,7 +163,7 @@ namespace PureDefense.Logic.Stage
             }
             else if (stage.Map.Definition.Contents[(int)CurrentCell.X, (int)CurrentCell.Y] == MapDefinition.TileContents.Empty)
             {
-                State = PlayerStates.PurchaseMenu;
+                state = PlayerStates.PurchaseMenu;
                 if (OnShowTurretPurchaseScreen != null)
                     OnShowTurretPurchaseScreen();
             }
@@ -134,7 +176,7 @@ namespace PureDefense.Logic.Stage
             stage.Map.SetTurret(CurrentCell, turret);
 
             int price = GameGlobals.TurretPrice(SelectedTurretType);
-            Money -= price;
+            money -= price;
             if (OnMoneySpent != null)
                 OnMoneySpent(price);
         }
@@ -145,16 +187,16 @@ namespace PureDefense.Logic.Stage
             // Random stands for a kind that acts at once: the kinds played on the map are banned from it.
             if (package == CarePackages.Random)
                 package = GameMath.Random.Next(2) == 0 ? CarePackages.Money : CarePackages.SpyPlane;
-            CarePackageType = package;
+            carePackageType = package;
             carePackageCell = CurrentCell;
 
             // Money and the spy plane act at once; the others wait on their helipad until fired.
             if (package == CarePackages.Money)
-                Money += GameGlobals.CarePackageMoney;
+                money += GameGlobals.CarePackageMoney;
             else if (package == CarePackages.SpyPlane)
                 stage.StartSpyPlane();
             else
-                State = PlayerStates.ActivateCarePackageMode;
+                state = PlayerStates.ActivateCarePackageMode;
             stage.Map.SetCarePackage(CurrentCell, State == PlayerStates.ActivateCarePackageMode ? package : CarePackages.Count);
         }
 

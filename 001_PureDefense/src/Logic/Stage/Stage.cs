@@ -18,17 +18,60 @@ namespace PureDefense.Logic.Stage
         private float nextCarePackageTime = GameGlobals.CarePackageInterval;
         private float spyPlaneEnd, bombardmentEnd;
         private Vector2 bombardmentCenter;
+        private LevelDefinition levelDefinition;
+        private Timer timer;
+        private Map map;
+        private Player player;
+        private WaveManager waveManager;
+        private StageState stageState;
+        private List<Enemy> enemies;
+        private List<Turret> turrets;
 
-        public LevelDefinition LevelDefinition { get; private set; }
-        public Timer Timer { get; private set; }
-        public Map Map { get; private set; }
-        public Player Player { get; private set; }
-        public WaveManager WaveManager { get; private set; }
-        public StageState StageState { get; private set; }
-        // Spawned enemies; one leaves GameGlobals.CorpseTime after it is killed or reaches the base.
-        public List<Enemy> Enemies { get; private set; }
-        // Built turrets; they stay for the whole stage.
-        public List<Turret> Turrets { get; private set; }
+        public LevelDefinition LevelDefinition
+        {
+            get { return levelDefinition; }
+        }
+
+        public Timer Timer
+        {
+            get { return timer; }
+        }
+
+        public Map Map
+        {
+            get { return map; }
+        }
+
+        public Player Player
+        {
+            get { return player; }
+        }
+
+        public WaveManager WaveManager
+        {
+            get { return waveManager; }
+        }
+
+        public StageState StageState
+        {
+            get { return stageState; }
+        }
+
+        /// <summary>
+        /// Spawned enemies; one leaves GameGlobals.CorpseTime after it is killed or reaches the base.
+        /// </summary>
+        public List<Enemy> Enemies
+        {
+            get { return enemies; }
+        }
+
+        /// <summary>
+        /// Built turrets; they stay for the whole stage.
+        /// </summary>
+        public List<Turret> Turrets
+        {
+            get { return turrets; }
+        }
 
         public event Action OnShowBriefing;
         public event Action<Stage> OnGameFinished;
@@ -49,13 +92,17 @@ namespace PureDefense.Logic.Stage
             get { return Timer.TotalTimeSeconds < spyPlaneEnd; }
         }
 
-        // Every enemy is held while a bombardment lasts.
-        internal bool IsBombarding
+        /// <summary>
+        /// Every enemy is held while a bombardment lasts.
+        /// </summary>
+        public bool IsBombarding
         {
             get { return Timer.TotalTimeSeconds < bombardmentEnd; }
         }
 
-        // Read once the stage has ended: it ended with lives left.
+        /// <summary>
+        /// Read once the stage has ended: it ended with lives left.
+        /// </summary>
         public bool WonLevel
         {
             get { return Player.Lives > 0; }
@@ -63,20 +110,20 @@ namespace PureDefense.Logic.Stage
 
         public Stage(LevelDefinition level)
         {
-            this.LevelDefinition = level;
-            this.Timer = new Timer();
-            this.Map = new Map(level.Map);
-            this.Player = new Player(this, level.InitialMoney, level.InitialLives);
-            this.WaveManager = new WaveManager(this, level.Waves);
-            this.Enemies = new List<Enemy>();
-            this.Turrets = new List<Turret>();
-            this.StageState = StageState.Created;
+            this.levelDefinition = level;
+            this.timer = new Timer();
+            this.map = new Map(level.Map);
+            this.player = new Player(this, level.InitialMoney, level.InitialLives);
+            this.waveManager = new WaveManager(this, level.Waves);
+            this.enemies = new List<Enemy>();
+            this.turrets = new List<Turret>();
+            this.stageState = StageState.Created;
         }
 
         #region States
         public void MessageAccepted()
         {
-            StageState = StageState.Playing;
+            stageState = StageState.Playing;
         }
 
         public void Pause()
@@ -84,18 +131,20 @@ namespace PureDefense.Logic.Stage
             if (StageState != StageState.Paused)
             {
                 stateBeforePause = StageState;
-                StageState = StageState.Paused;
+                stageState = StageState.Paused;
             }
         }
 
         public void Resume()
         {
             if (StageState == StageState.Paused)
-                StageState = stateBeforePause;
+                stageState = stateBeforePause;
         }
         #endregion
 
-        // Called once a frame.
+        /// <summary>
+        /// Called once a frame.
+        /// </summary>
         public void Update()
         {
             float seconds = (StageState == StageState.Playing || StageState == StageState.Ending) ? Timer.DefaultTimer.LastIntervalSeconds : 0;
@@ -104,7 +153,7 @@ namespace PureDefense.Logic.Stage
             switch (StageState)
             {
                 case StageState.Created:
-                    StageState = StageState.ShowingMessage;
+                    stageState = StageState.ShowingMessage;
                     if (OnShowBriefing != null)
                         OnShowBriefing();
                     break;
@@ -114,7 +163,7 @@ namespace PureDefense.Logic.Stage
                 case StageState.Ending:
                     if (Timer.TimeSince(endingStart) >= GameGlobals.EndingTime)
                     {
-                        StageState = StageState.Finished;
+                        stageState = StageState.Finished;
                         if (OnGameFinished != null)
                             OnGameFinished(this);
                     }
@@ -122,7 +171,11 @@ namespace PureDefense.Logic.Stage
             }
 
             // The fallen stay listed a moment, so their items can show it.
-            Enemies.RemoveAll(e => !e.IsAlive && Timer.TimeSince(e.DeathTime) > GameGlobals.CorpseTime);
+            for (int i = Enemies.Count - 1; i >= 0; i--)
+            {
+                if (!Enemies[i].IsAlive && Timer.TimeSince(Enemies[i].DeathTime) > GameGlobals.CorpseTime)
+                    Enemies.RemoveAt(i);
+            }
         }
 
         private void UpdatePlaying(float seconds)
@@ -144,14 +197,23 @@ namespace PureDefense.Logic.Stage
                 nextCarePackageTime += GameGlobals.CarePackageInterval;
             }
 
-            if (Player.Lives == 0 || (WaveManager.AllSpawned && !Enemies.Exists(e => e.IsAlive)))
+            bool enemyAlive = false;
+            foreach (Enemy enemy in Enemies)
             {
-                StageState = StageState.Ending;
+                if (enemy.IsAlive)
+                {
+                    enemyAlive = true;
+                    break;
+                }
+            }
+            if (Player.Lives == 0 || (WaveManager.AllSpawned && !enemyAlive))
+            {
+                stageState = StageState.Ending;
                 endingStart = Timer.TotalTimeSeconds;
             }
         }
 
-        internal void SpawnEnemy(Enemy.EnemySpawnData spawnData, Point gate)
+        public void SpawnEnemy(Enemy.EnemySpawnData spawnData, Point gate)
         {
             Enemy enemy = new Enemy(this, spawnData, gate);
             Enemies.Add(enemy);
@@ -160,13 +222,15 @@ namespace PureDefense.Logic.Stage
         }
 
         #region Care packages
-        internal void StartSpyPlane()
+        public void StartSpyPlane()
         {
             spyPlaneEnd = Timer.TotalTimeSeconds + GameGlobals.SpyPlaneTime;
         }
 
-        // Shells the area around the center (world units) for a while.
-        internal void StartBombardment(Vector2 center)
+        /// <summary>
+        /// Shells the area around the center (world units) for a while.
+        /// </summary>
+        public void StartBombardment(Vector2 center)
         {
             bombardmentCenter = center;
             bombardmentEnd = Timer.TotalTimeSeconds + GameGlobals.BombardmentTime;

@@ -16,15 +16,48 @@ namespace PureDefense.Logic.Stage
 
         private int experience;
         private float lastShotTime;
+        private Stage stage;
+        private TurretTypes turretType;
+        private Vector2 position;
+        private int upgradeLevel;
+        private float gatherableResources;
+        private Vector2 lastEnemyShotPos;
 
-        public Stage Stage { get; private set; }
-        public TurretTypes TurretType { get; private set; }
-        // World units: the cell times 10.
-        public Vector2 Position { get; private set; }
-        public int UpgradeLevel { get; private set; }
-        // The solar plant's gathered money, up to GameGlobals.SolarPlantCapacity.
-        public float GatherableResources { get; private set; }
-        public Vector2 LastEnemyShotPos { get; private set; }
+        public Stage Stage
+        {
+            get { return stage; }
+        }
+
+        public TurretTypes TurretType
+        {
+            get { return turretType; }
+        }
+
+        /// <summary>
+        /// World units: the cell times 10.
+        /// </summary>
+        public Vector2 Position
+        {
+            get { return position; }
+        }
+
+        public int UpgradeLevel
+        {
+            get { return upgradeLevel; }
+        }
+
+        /// <summary>
+        /// The solar plant's gathered money, up to GameGlobals.SolarPlantCapacity.
+        /// </summary>
+        public float GatherableResources
+        {
+            get { return gatherableResources; }
+        }
+
+        public Vector2 LastEnemyShotPos
+        {
+            get { return lastEnemyShotPos; }
+        }
 
         public event Action<Turret> OnShoot;
         public event Action<Turret> OnUpgrade;
@@ -40,25 +73,27 @@ namespace PureDefense.Logic.Stage
             get { return GameGlobals.GetTurretDefaultRange(TurretType) * (1 + UpgradeLevel * GameGlobals.UpgradeRangeBonus); }
         }
 
-        // An upgrade waits once the experience reaches the next level's threshold; solar plants take none.
+        /// <summary>
+        /// An upgrade waits once the experience reaches the next level's threshold; solar plants take none.
+        /// </summary>
         public bool CanApplyUpgrades
         {
             get { return !IsSolarPlant && UpgradeLevel < GameGlobals.MaxUpgradeLevel && experience >= GameGlobals.UpgradeExperience(UpgradeLevel); }
         }
 
-        internal Turret(Stage stage, TurretTypes type, Vector2 cell)
+        public Turret(Stage stage, TurretTypes type, Vector2 cell)
         {
-            this.Stage = stage;
-            this.TurretType = type;
-            this.Position = cell * 10;
+            this.stage = stage;
+            this.turretType = type;
+            this.position = cell * 10;
             this.lastShotTime = stage.Timer.TotalTimeSeconds;
         }
 
-        internal void Update(float seconds)
+        public void Update(float seconds)
         {
             if (IsSolarPlant)
             {
-                GatherableResources = Math.Min(GameGlobals.SolarPlantCapacity, GatherableResources + GameGlobals.SolarPlantRate * seconds);
+                gatherableResources = Math.Min(GameGlobals.SolarPlantCapacity, GatherableResources + GameGlobals.SolarPlantRate * seconds);
                 return;
             }
             if (TurretType == TurretTypes.Radar || Stage.Timer.TimeSince(lastShotTime) < GameGlobals.TurretFireInterval(TurretType))
@@ -98,13 +133,13 @@ namespace PureDefense.Logic.Stage
 
         private void Fire(Enemy enemy)
         {
-            LastEnemyShotPos = enemy.Position;
+            lastEnemyShotPos = enemy.Position;
             float damage = GameGlobals.TurretDamage(TurretType) * (1 + UpgradeLevel * GameGlobals.UpgradeDamageBonus);
             if (enemy.Hit(damage) == DamageResult.Kill)
                 AddExperience(GameGlobals.KillExperience);
         }
 
-        internal void AddExperience(int amount)
+        public void AddExperience(int amount)
         {
             bool waiting = CanApplyUpgrades;
             experience += amount;
@@ -112,23 +147,27 @@ namespace PureDefense.Logic.Stage
                 OnUpgradeAvailable(this);
         }
 
-        internal void ApplyUpgrade()
+        public void ApplyUpgrade()
         {
-            UpgradeLevel++;
+            upgradeLevel++;
             if (OnUpgrade != null)
                 OnUpgrade(this);
         }
 
-        // Empties the solar plant and gives what it had gathered.
-        internal int CollectResources()
+        /// <summary>
+        /// Empties the solar plant and gives what it had gathered.
+        /// </summary>
+        public int CollectResources()
         {
             int amount = (int)GatherableResources;
-            GatherableResources = 0;
+            gatherableResources = 0;
             return amount;
         }
 
         #region Type texts
-        // The model name: "Turrets/" + this.
+        /// <summary>
+        /// The model name: "Turrets/" + this.
+        /// </summary>
         public static string TurretTypeText(TurretTypes type)
         {
             return type.ToString();

@@ -7,16 +7,33 @@ namespace PureDefense.Logic.Stage
     /// </summary>
     class WaveDefinition
     {
-        // Milliseconds of stage time.
-        public float Time { get; private set; }
-        public bool IsBoss { get; private set; }
-        public List<Enemy.EnemyBehavior> Enemies { get; private set; }
+        private float time;
+        private bool isBoss;
+        private List<Enemy.EnemyBehavior> enemies;
+
+        /// <summary>
+        /// Milliseconds of stage time.
+        /// </summary>
+        public float Time
+        {
+            get { return time; }
+        }
+
+        public bool IsBoss
+        {
+            get { return isBoss; }
+        }
+
+        public List<Enemy.EnemyBehavior> Enemies
+        {
+            get { return enemies; }
+        }
 
         public WaveDefinition(float time, bool isBoss, List<Enemy.EnemyBehavior> enemies)
         {
-            this.Time = time;
-            this.IsBoss = isBoss;
-            this.Enemies = enemies;
+            this.time = time;
+            this.isBoss = isBoss;
+            this.enemies = enemies;
         }
     }
 }

@@ -13,23 +13,31 @@ namespace PureDefense.Logic.Stage
         private Queue<Enemy.EnemySpawnData> pending = new Queue<Enemy.EnemySpawnData>();
         private float lastSpawnTime = -GameGlobals.SpawnInterval;
         private int spawnCount;
+        private List<WaveDefinition> waves;
 
-        // The waves not yet spawned, in time order as the level lists them.
-        public List<WaveDefinition> Waves { get; private set; }
+        /// <summary>
+        /// The waves not yet spawned, in time order as the level lists them.
+        /// </summary>
+        public List<WaveDefinition> Waves
+        {
+            get { return waves; }
+        }
 
-        // True once every wave is out and all their enemies have entered.
-        internal bool AllSpawned
+        /// <summary>
+        /// True once every wave is out and all their enemies have entered.
+        /// </summary>
+        public bool AllSpawned
         {
             get { return Waves.Count == 0 && pending.Count == 0; }
         }
 
-        internal WaveManager(Stage stage, List<WaveDefinition> waves)
+        public WaveManager(Stage stage, List<WaveDefinition> waves)
         {
             this.stage = stage;
-            this.Waves = new List<WaveDefinition>(waves);
+            this.waves = new List<WaveDefinition>(waves);
         }
 
-        internal void Update()
+        public void Update()
         {
             // Wave times are in milliseconds, as Timer.TotalTime.
             while (Waves.Count > 0 && Waves[0].Time <= stage.Timer.TotalTime)

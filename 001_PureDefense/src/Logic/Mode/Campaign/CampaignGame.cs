@@ -10,12 +10,14 @@ namespace PureDefense.Logic.Mode.Campaign
     class CampaignGame : Game
     {
         private Logic.Stage.Stage stage;
-        // OnStageFinished is raised once, whether the stage ended or was left early.
+        /// <summary>
+        /// OnStageFinished is raised once, whether the stage ended or was left early.
+        /// </summary>
         private bool finished;
 
         public CampaignGame(LevelDefinition level)
         {
-            stage = new Logic.Stage.Stage(level);
+            this.stage = new Logic.Stage.Stage(level);
         }
 
         public override object Stage

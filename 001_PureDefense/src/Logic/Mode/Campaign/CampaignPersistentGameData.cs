@@ -7,7 +7,19 @@ namespace PureDefense.Logic.Mode.Campaign
     /// </summary>
     class CampaignPersistentGameData : PersistentData
     {
-        public WorldDefinition CurrentWorld { get; set; }
-        public LevelDefinition CurrentLevel { get; set; }
+        private WorldDefinition currentWorld;
+        private LevelDefinition currentLevel;
+
+        public WorldDefinition CurrentWorld
+        {
+            get { return currentWorld; }
+            set { currentWorld = value; }
+        }
+
+        public LevelDefinition CurrentLevel
+        {
+            get { return currentLevel; }
+            set { currentLevel = value; }
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 
 namespace PureDefense.Logic.Mode.Campaign
 {
@@ -9,7 +8,21 @@ namespace PureDefense.Logic.Mode.Campaign
     /// </summary>
     class CampaignUnlockData
     {
-        public static readonly CampaignUnlockData Instance = new CampaignUnlockData();
+        #region Singleton
+
+        private static CampaignUnlockData instance;
+        public static CampaignUnlockData Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new CampaignUnlockData();
+                }
+                return instance;
+            }
+        }
+        #endregion
 
         private List<CampaignWorldUnlockData> worlds = new List<CampaignWorldUnlockData>();
 
@@ -31,7 +44,15 @@ namespace PureDefense.Logic.Mode.Campaign
         /// </summary>
         public int TotalMedals
         {
-            get { return worlds.Sum(w => w.UnlockedMedals); }
+            get
+            {
+                int medals = 0;
+                foreach (CampaignWorldUnlockData world in worlds)
+                {
+                    medals += world.UnlockedMedals;
+                }
+                return medals;
+            }
         }
 
         /// <summary>

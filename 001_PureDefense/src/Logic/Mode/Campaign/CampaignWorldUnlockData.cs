@@ -1,5 +1,3 @@
-using System.Linq;
-
 namespace PureDefense.Logic.Mode.Campaign
 {
     /// <summary>
@@ -7,16 +5,29 @@ namespace PureDefense.Logic.Mode.Campaign
     /// </summary>
     class CampaignWorldUnlockData
     {
-        public int[] LevelMedals { get; private set; }
+        private int[] levelMedals;
+
+        public int[] LevelMedals
+        {
+            get { return levelMedals; }
+        }
 
         public CampaignWorldUnlockData(int levelCount)
         {
-            LevelMedals = new int[levelCount];
+            this.levelMedals = new int[levelCount];
         }
 
         public int UnlockedMedals
         {
-            get { return LevelMedals.Sum(); }
+            get
+            {
+                int medals = 0;
+                foreach (int levelMedal in LevelMedals)
+                {
+                    medals += levelMedal;
+                }
+                return medals;
+            }
         }
     }
 }

@@ -11,21 +11,67 @@ namespace PureDefense.Logic.Mode.Campaign
     /// </summary>
     class LevelDefinition
     {
-        // One character a map cell, in the order of MapDefinition.TileContents: empty buildable
-        // cell, road, base, helipad, water, decoration.
+        /// <summary>
+        /// One character a map cell, in the order of MapDefinition.TileContents: empty buildable
+        /// cell, road, base, helipad, water, decoration.
+        /// </summary>
         private const string TileChars = ".#BH~*";
 
         private List<Turret.TurretTypes> turrets = new List<Turret.TurretTypes>();
+        private WorldDefinition world;
+        private int index;
+        private int initialMoney;
+        private int initialLives;
+        private int livesMedalRequirement;
+        private int moneyMedalRequirement;
+        private string briefingText;
+        private MapDefinition map;
+        private List<WaveDefinition> waves;
 
-        public WorldDefinition World { get; private set; }
-        public int Index { get; private set; }
-        public int InitialMoney { get; private set; }
-        public int InitialLives { get; private set; }
-        public int LivesMedalRequirement { get; private set; }
-        public int MoneyMedalRequirement { get; private set; }
-        public string BriefingText { get; private set; }
-        public MapDefinition Map { get; private set; }
-        public List<WaveDefinition> Waves { get; private set; }
+        public WorldDefinition World
+        {
+            get { return world; }
+        }
+
+        public int Index
+        {
+            get { return index; }
+        }
+
+        public int InitialMoney
+        {
+            get { return initialMoney; }
+        }
+
+        public int InitialLives
+        {
+            get { return initialLives; }
+        }
+
+        public int LivesMedalRequirement
+        {
+            get { return livesMedalRequirement; }
+        }
+
+        public int MoneyMedalRequirement
+        {
+            get { return moneyMedalRequirement; }
+        }
+
+        public string BriefingText
+        {
+            get { return briefingText; }
+        }
+
+        public MapDefinition Map
+        {
+            get { return map; }
+        }
+
+        public List<WaveDefinition> Waves
+        {
+            get { return waves; }
+        }
 
         /// <summary>
         /// Reads a Level element of the campaign data file. Turrets and wave enemies are names of
@@ -33,13 +79,13 @@ namespace PureDefense.Logic.Mode.Campaign
         /// </summary>
         public LevelDefinition(WorldDefinition world, int index, XElement data)
         {
-            World = world;
-            Index = index;
-            InitialMoney = (int)data.Attribute("InitialMoney");
-            InitialLives = (int)data.Attribute("InitialLives");
-            LivesMedalRequirement = (int)data.Attribute("LivesMedalRequirement");
-            MoneyMedalRequirement = (int)data.Attribute("MoneyMedalRequirement");
-            BriefingText = data.Element("Briefing").Value.Trim();
+            this.world = world;
+            this.index = index;
+            this.initialMoney = (int)data.Attribute("InitialMoney");
+            this.initialLives = (int)data.Attribute("InitialLives");
+            this.livesMedalRequirement = (int)data.Attribute("LivesMedalRequirement");
+            this.moneyMedalRequirement = (int)data.Attribute("MoneyMedalRequirement");
+            this.briefingText = data.Element("Briefing").Value.Trim();
 
             foreach (string name in Split(data.Attribute("Turrets").Value))
             {
@@ -55,9 +101,9 @@ namespace PureDefense.Logic.Mode.Campaign
                     contents[x, y] = (MapDefinition.TileContents)TileChars.IndexOf(rows[y][x]);
                 }
             }
-            Map = new MapDefinition(contents);
+            this.map = new MapDefinition(contents);
 
-            Waves = new List<WaveDefinition>();
+            this.waves = new List<WaveDefinition>();
             foreach (XElement wave in data.Elements("Wave"))
             {
                 List<Enemy.EnemyBehavior> enemies = new List<Enemy.EnemyBehavior>();

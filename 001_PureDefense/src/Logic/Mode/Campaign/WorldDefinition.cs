@@ -8,18 +8,33 @@ namespace PureDefense.Logic.Mode.Campaign
     /// </summary>
     class WorldDefinition
     {
-        public int Index { get; private set; }
-        public int RequiredMedals { get; private set; }
-        public List<LevelDefinition> Levels { get; private set; }
+        private int index;
+        private int requiredMedals;
+        private List<LevelDefinition> levels;
+
+        public int Index
+        {
+            get { return index; }
+        }
+
+        public int RequiredMedals
+        {
+            get { return requiredMedals; }
+        }
+
+        public List<LevelDefinition> Levels
+        {
+            get { return levels; }
+        }
 
         /// <summary>
         /// Reads a World element of the campaign data file; its levels are indexed in file order.
         /// </summary>
         public WorldDefinition(int index, XElement data)
         {
-            Index = index;
-            RequiredMedals = (int)data.Attribute("RequiredMedals");
-            Levels = new List<LevelDefinition>();
+            this.index = index;
+            this.requiredMedals = (int)data.Attribute("RequiredMedals");
+            this.levels = new List<LevelDefinition>();
             foreach (XElement level in data.Elements("Level"))
             {
                 Levels.Add(new LevelDefinition(this, Levels.Count, level));
