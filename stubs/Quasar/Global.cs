@@ -134,7 +134,7 @@ namespace Quasar.Global
 
     public static class GameMath
     {
-        public static Random Random { get; } = new Random();
+        public static Random Random { get; set; } = new Random();
 
         public static float NextFloat(this Random random)
         {

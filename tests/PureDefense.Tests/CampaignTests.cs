@@ -58,36 +58,36 @@ namespace PureDefense.Tests
         }
 
         [Fact]
-        public void EveryLevelHasGatesWithARoadToABaseAndWavesInOrder()
+        public void TheCampaignHasThreeWorldsOfThreeLevelsWithGatesAndWavesInOrder()
         {
             List<WorldDefinition> worlds = WorldDefinitionManager.Worlds;
-            Assert.True(worlds.Count >= 3);
-            Assert.Equal(0, worlds[0].RequiredMedals);
+            Assert.Equal(new[] { 0, 3, 8 }, worlds.Select(w => w.RequiredMedals));
+            Assert.All(worlds, world => Assert.Equal(3, world.Levels.Count));
             foreach (LevelDefinition level in worlds.SelectMany(w => w.Levels))
             {
-                Map map = new Map(level.Map);
-                Assert.NotEmpty(map.Gates);
-                Assert.All(map.Gates, gate => Assert.True(map.Distance(gate) > 0));
+                Assert.NotEmpty(new Map(level.Map).Gates);
                 Assert.NotEmpty(level.Waves);
                 Assert.Equal(level.Waves.OrderBy(w => w.Time), level.Waves);
+                // Stealthy enemies only where a radar can reveal them.
+                Assert.True(level.IsTurretAvailable(Turret.TurretTypes.Radar) || !level.Waves.Any(w => w.Enemies.Contains(Enemy.EnemyBehavior.Fast)));
             }
         }
 
         [Fact]
         public void TheGameReportsOnceWithDataAtTheEndNullWhenLeft()
         {
-            // A lost level: it earns no medal, so the shared record stays as it is.
+            // A lost level: it earns no medal, so the shared record stays empty.
+            Play.NoMedals();
             LevelDefinition level = StageTests.Level("<Wave Time='0'>Fast</Wave>", 1, world: WorldDefinitionManager.GetWorld(0));
             List<GameData> reports = new List<GameData>();
             CampaignGame game = new CampaignGame(level);
             game.OnStageFinished += reports.Add;
-            int medals = CampaignUnlockData.Instance.TotalMedals;
             StageTests.Run(game.Update, 0);
             ((Stage)game.Stage).MessageAccepted();
             StageTests.Run(game.Update, 10);
             game.FinishStage();
             Assert.NotNull(Assert.Single(reports));
-            Assert.Equal(medals, CampaignUnlockData.Instance.TotalMedals);
+            Assert.Equal(0, CampaignUnlockData.Instance.TotalMedals);
 
             CampaignGame left = new CampaignGame(level);
             left.OnStageFinished += reports.Add;

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace PureDefense.Tests
@@ -15,13 +16,16 @@ namespace PureDefense.Tests
         }
 
         [Fact]
-        public void HowToPlayTurnsEveryPageAndGoesBack()
+        public void HowToPlayShowsItsElevenPagesInOrderAndGoesBack()
         {
-            string printed = Play.Game(new[] { "down", "a" }.Concat(Enumerable.Repeat("right", 11)).Concat(new[] { "b" }).ToArray());
-            for (int page = 1; page <= 11; page++)
-                Assert.Contains("< " + page + "/11 >", printed);
-            Assert.Contains("Win a level for a medal", printed);
-            Assert.Equal(1, printed.Split("< 11/11 >").Length - 1);
+            string[] openings = { "Enemies come in at the gates", "Every enemy that reaches the base", "Move the cursor",
+                "Turn the wheel", "Turrets cost money", "Anti-air turrets", "The freeze gun", "A solar plant",
+                "Turrets gain experience", "Care packages land", "Win a level for a medal" };
+            string printed = Play.Game(new[] { "down", "a" }.Concat(Enumerable.Repeat("right", 10)).Concat(new[] { "b" }).ToArray());
+            string[] pages = printed.Split("----\n").Where(screen => screen.StartsWith("< ")).ToArray();
+            Assert.Equal(11, pages.Length);
+            for (int page = 0; page < 11; page++)
+                Assert.StartsWith("< " + (page + 1) + "/11 >\n" + openings[page], pages[page]);
             Assert.Contains("[Pure Defense]", Play.LastScreen(printed));
         }
 
@@ -35,12 +39,12 @@ namespace PureDefense.Tests
         }
 
         [Fact]
-        public void TheWorldSelectTurnsRefusesALockedWorldAndGoesBack()
+        public void TheWorldSelectTurnsBothWaysAndGoesBack()
         {
-            string printed = Play.Game("a", "left", "right", "right", "a", "a", "left", "left", "b");
+            string printed = Play.Game("a", "left", "right", "right", "right", "left", "left", "b");
+            Assert.Equal(new[] { "  World 1 >", "< World 2 >", "< World 3  ", "< World 2 >", "  World 1 >" },
+                Regex.Matches(printed, "[< ] World \\d [ >]").Select(match => match.Value));
             Assert.Contains("< World 3  \nMedals: 0 of 9\nThis world needs 8 medals in all.", printed);
-            Assert.Contains("[Locked] This world needs 8 medals in all.\n(A) OK", printed);
-            Assert.Contains("  World 1 >", printed);
             Assert.Contains("> Campaign", Play.LastScreen(printed));
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using PureDefense.Logic.Mode.Campaign;
 using Quasar.GameUtils.Logic.Mode;
 using Xunit;
 
@@ -22,6 +23,7 @@ namespace PureDefense.Tests
             // A new process starts with no game and no campaign data.
             GameManager.CurrentGame = null;
             GameManager.PersistentData = null;
+            NoMedals();
             try
             {
                 Console.SetIn(new StringReader(string.Join("\n", lines) + "\n"));
@@ -37,6 +39,15 @@ namespace PureDefense.Tests
                 Console.SetOut(output);
             }
             return printed.ToString().Replace("\r", "");
+        }
+
+        /// <summary>
+        /// Empty campaign data, as a new process has it: every world's medals cleared.
+        /// </summary>
+        public static void NoMedals()
+        {
+            foreach (WorldDefinition world in WorldDefinitionManager.Worlds)
+                Array.Clear(CampaignUnlockData.Instance.GetWorldData(world.Index).LevelMedals);
         }
 
         /// <summary>

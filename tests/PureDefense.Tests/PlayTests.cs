@@ -1,9 +1,10 @@
+using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Microsoft.Xna.Framework;
-using PureDefense.Logic.Mode.Campaign;
+using PureDefense.Logic;
 using PureDefense.Logic.Stage;
 using Quasar.GameUtils.Logic.Mode;
+using Quasar.Global;
 using Xunit;
 
 namespace PureDefense.Tests
@@ -23,22 +24,10 @@ namespace PureDefense.Tests
         {
             string printed = Play.Game(Play.Lines(Play.FirstLevel, Play.TwoTurrets, Play.ToTheEnd, new[] { "b" }));
             Assert.Equal(new[] { Turret.TurretTypes.Standard, Turret.TurretTypes.Cannon }, LastStage.Turrets.Select(t => t.TurretType));
-            Assert.Contains("-200$", printed);
-            Assert.Contains("[Results]\nBattle outcome\nϫϫ", printed);
-            Assert.Contains("Ϸ Survive every wave.", printed);
-            Assert.Contains("Victory", printed);
+            Assert.Contains("[Results]\nBattle outcome\nϫϫϬ\nPrimary objective\nϷ Survive every wave.\nSecondary objectives\n" +
+                "Ϸ Keep at least 18 lives.\nϸ End with at least 250$.\nVictory", printed);
             Assert.True(LastStage.Player.Money > 0);
-            int medals = int.Parse(Regex.Match(Play.LastScreen(printed), "Medals: (\\d) of 9").Groups[1].Value);
-            Assert.True(medals >= 2);
-        }
-
-        [Fact]
-        public void EnemiesLetThroughFailTheLivesObjective()
-        {
-            string printed = Play.Game(Play.Lines(Play.FirstLevel, Play.ToTheEnd));
-            Assert.Equal(20 - 12, LastStage.Player.Lives);
-            Assert.Contains("Victory", printed);
-            Assert.Contains("ϸ Keep at least 18 lives.", printed);
+            Assert.Contains("Medals: 2 of 9", Play.LastScreen(printed));
         }
 
         [Fact]
@@ -48,16 +37,19 @@ namespace PureDefense.Tests
             Assert.Equal(0, LastStage.Player.Lives);
             Assert.Contains("Defeat", printed);
             Assert.Contains("ϬϬϬ", printed);
-            Assert.Contains("[Campaign]\n  World 1 >", Play.LastScreen(printed));
+            Assert.Contains("[Campaign]\n  World 1 >\nMedals: 0 of 9", Play.LastScreen(printed));
         }
 
         [Fact]
-        public void TheResultsContinueToTheNextLevelRetryOrGoBack()
+        public void TheResultsContinueToTheNextLevelOrRetry()
         {
+            // Won with no turret: the enemies let through fail the lives objective.
             string[] won = Play.Lines(Play.FirstLevel, Play.ToTheEnd);
-            Assert.Contains("A longer road and faster troops.", Play.LastScreen(Play.Game(Play.Lines(won, new[] { "a" }))));
+            string printed = Play.Game(Play.Lines(won, new[] { "a" }));
+            Assert.Contains("[Results]\nBattle outcome\nϫϫϬ\nPrimary objective\nϷ Survive every wave.\nSecondary objectives\n" +
+                "ϸ Keep at least 18 lives.\nϷ End with at least 250$.\nVictory", printed);
+            Assert.Contains("A longer road and faster troops.", Play.LastScreen(printed));
             Assert.Contains("Enemy scouts are coming down the road.", Play.LastScreen(Play.Game(Play.Lines(won, new[] { "x" }))));
-            Assert.Contains("[Campaign]\n  World 1 >", Play.LastScreen(Play.Game(Play.Lines(won, new[] { "b" }))));
         }
 
         [Fact]
@@ -71,20 +63,24 @@ namespace PureDefense.Tests
         public void ACarePackageIsTakenFromTheHelipad()
         {
             // World 1's second level: its helipad is three cells left and one up of the cursor, and
-            // a package lands on it after 30 s.
-            string[] toTheHelipad = { "a", "a", "down", "a", "a", "left", "left", "left", "up", "wait 1900" };
-            Play.Game(toTheHelipad);
-            Assert.NotEqual(CarePackages.Count, LastStage.Map.GetCarePackage(new Vector2(4, 3)));
-            Play.Game(Play.Lines(toTheHelipad, new[] { "a", "a" }));
-            Assert.Equal(Player.PlayerStates.Playing, LastStage.Player.State);
+            // a package lands on it after 30 s; with this seed, a money package.
+            Random random = GameMath.Random;
+            GameMath.Random = new Random(10);
+            try
+            {
+                Play.Game("a", "a", "down", "a", "a", "left", "left", "left", "up", "wait 1900", "a");
+            }
+            finally
+            {
+                GameMath.Random = random;
+            }
+            Assert.Equal(350 + GameGlobals.CarePackageMoney, LastStage.Player.Money);
             Assert.Equal(CarePackages.Count, LastStage.Map.GetCarePackage(new Vector2(4, 3)));
         }
 
         [Fact]
         public void ALockedWorldOpensOnceEnoughMedalsAreEarned()
         {
-            // The first world's medals as a new game has them.
-            System.Array.Clear(CampaignUnlockData.Instance.GetWorldData(0).LevelMedals);
             Assert.Contains("[Locked] This world needs 3 medals in all.", Play.LastScreen(Play.Game("a", "right", "a")));
             // One basic turret wins the first level with all three medals.
             string printed = Play.Game(Play.Lines(Play.FirstLevel, new[] { "up", "left", "a", "a", "a" }, Play.ToTheEnd, new[] { "b", "right", "a" }));

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using PureDefense.Items.Game;
 using PureDefense.Logic;
 using PureDefense.Logic.Mode.Campaign;
 using PureDefense.Logic.Stage;
@@ -162,16 +163,19 @@ namespace PureDefense.Tests
         }
 
         [Fact]
-        public void FreezeSlowsTheEnemiesInItsRange()
+        public void FreezeSlowsTheEnemiesInItsRangeOnly()
         {
             Stage stage = Playing();
-            Enemy enemy = Spawn(stage, EnemyBehavior.Standard, 2, 1, true);
+            Enemy near = Spawn(stage, EnemyBehavior.Standard, 2, 1, true);
+            Enemy far = Spawn(stage, EnemyBehavior.Standard, 6, 1, true);
             Build(stage, Freeze, 3, 2);
             Run(stage, 1.05f);
-            Assert.True(enemy.IsFrozen);
-            float x = enemy.Position.X;
+            Assert.True(near.IsFrozen);
+            float nearX = near.Position.X, farX = far.Position.X;
             Run(stage, 0.5f);
-            Assert.Equal(GameGlobals.EnemySpeed(EnemyBehavior.Standard) * GameGlobals.FreezeSlowdown * 0.5f, enemy.Position.X - x, 0);
+            float step = GameGlobals.EnemySpeed(EnemyBehavior.Standard) * 0.5f;
+            Assert.Equal(step * GameGlobals.FreezeSlowdown, near.Position.X - nearX, 0);
+            Assert.Equal(step, far.Position.X - farX, 0);
         }
 
         [Fact]
@@ -222,6 +226,31 @@ namespace PureDefense.Tests
             Assert.Equal(1, upgraded);
             Assert.True(cannon.Range > GameGlobals.GetTurretDefaultRange(Cannon));
             Assert.False(cannon.CanApplyUpgrades);
+        }
+
+        [Fact]
+        public void TheStageCameraFollowsTheCursorOrOverviewsTheMapAsTheConfigSays()
+        {
+            // The program's config as it starts, then each mode in turn, Overview restored.
+            Play.Game();
+            Stage stage = Playing();
+            GameCamera camera = new GameCamera(stage);
+            Func<Vector3, Vector2> screen = at => { camera.Update(); return GameCamera.WorldToScreen(camera, at); };
+            Func<Vector3> cursor = () => new Vector3(stage.Player.CurrentCell.X * 10, 0, stage.Player.CurrentCell.Y * 10);
+            PureDefenseGame.GameConfig.CameraMode = GameCamera.CameraModes.Follow;
+            try
+            {
+                Assert.True(screen(cursor()).Length() < 0.01f);
+                Run(stage, 0, Buttons.DPadRight);
+                Assert.True(screen(cursor()).Length() < 0.01f);
+            }
+            finally
+            {
+                PureDefenseGame.GameConfig.CameraMode = GameCamera.CameraModes.Overview;
+            }
+            Vector2 corner = screen(Vector3.Zero);
+            Run(stage, 0, Buttons.DPadDown);
+            Assert.Equal(corner, screen(Vector3.Zero));
         }
 
         [Fact]
