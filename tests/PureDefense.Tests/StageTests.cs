@@ -8,6 +8,7 @@ using PureDefense.Items.Game;
 using PureDefense.Logic;
 using PureDefense.Logic.Mode.Campaign;
 using PureDefense.Logic.Stage;
+using Quasar.Global;
 using Quasar.Input;
 using Xunit;
 using static PureDefense.Logic.Stage.Enemy;
@@ -337,11 +338,26 @@ namespace PureDefense.Tests
             Run(stage, 0, Buttons.A);
             Assert.True(stage.IsSpyPlaneActive);
             Assert.True(hidden.IsVisible);
-            stage.Map.SetCarePackage(helipad, CarePackages.Random);
-            Run(stage, 0, Buttons.A);
-            // Random gives a kind that acts at once, never one aimed on the map.
-            Assert.Contains(stage.Player.CarePackageType, new[] { CarePackages.Money, CarePackages.SpyPlane });
-            Assert.Equal(Player.PlayerStates.Playing, stage.Player.State);
+
+            // Random gives a kind that acts at once, never one aimed on the map: both, over a seeded run.
+            Random random = GameMath.Random;
+            GameMath.Random = new Random(1);
+            HashSet<CarePackages> kinds = new HashSet<CarePackages>();
+            try
+            {
+                for (int i = 0; i < 8; i++)
+                {
+                    stage.Map.SetCarePackage(helipad, CarePackages.Random);
+                    Run(stage, 0, Buttons.A);
+                    Assert.Equal(Player.PlayerStates.Playing, stage.Player.State);
+                    kinds.Add(stage.Player.CarePackageType);
+                }
+            }
+            finally
+            {
+                GameMath.Random = random;
+            }
+            Assert.Equal(new HashSet<CarePackages> { CarePackages.Money, CarePackages.SpyPlane }, kinds);
         }
 
         [Fact]
