@@ -24,9 +24,9 @@ namespace PureDefense.Sections
             : base(ExtendedGameState.WorldSelect, "LevelSelect", LanguageExtender.Translate("CAMPAIGN"))
         {
             worldSelect = new WorldSelect(layout, CampaignUnlockData.Instance);
-            worldSelect.OnSelect += worldSelect_OnSelect;
-            worldSelect.OnWrongSelection += worldSelect_OnWrongSelection;
-            worldSelect.OnCancel += worldSelect_OnCancel;
+            worldSelect.OnSelect += new Action<WorldDefinition>(worldSelect_OnSelect);
+            worldSelect.OnWrongSelection += new Action<WorldDefinition>(worldSelect_OnWrongSelection);
+            worldSelect.OnCancel += new Action(worldSelect_OnCancel);
             layout.AddControl(worldSelect);
 
             // One hidden group of level buttons a world, shown when its world is chosen.
@@ -34,7 +34,7 @@ namespace PureDefense.Sections
             {
                 Group levels = new Group(layout);
                 levels.Visible = false;
-                levels.OnCancel += levels_OnCancel;
+                levels.OnCancel += new Func<Group, PlayerIndex, bool>(levels_OnCancel);
                 foreach (LevelDefinition level in world.Levels)
                 {
                     layout.AddButton(levels, level.Index.ToString(),

@@ -1,3 +1,4 @@
+using System;
 using Quasar.GameUtils.Game;
 using Quasar.GameUtils.Logic.Mode;
 using Quasar.Language;
@@ -17,9 +18,9 @@ namespace PureDefense.Sections
             : base(ExtendedGameState.Results, "Results", LanguageExtender.Translate("RESULTS"))
         {
             StageResults results = new StageResults(layout);
-            results.OnContinue += results_OnContinue;
-            results.OnRetry += results_OnRetry;
-            results.OnBackToMenu += results_OnBackToMenu;
+            results.OnContinue += new Action(results_OnContinue);
+            results.OnRetry += new Action(results_OnRetry);
+            results.OnBackToMenu += new Action(results_OnBackToMenu);
             layout.AddControl(results);
         }
 

@@ -17,7 +17,7 @@ namespace PureDefense.Sections
             : base(ExtendedGameState.Settings, "Settings", LanguageExtender.Translate("SETTINGS"))
         {
             Group group = new Group(layout);
-            group.OnCancel += OnBack;
+            group.OnCancel += new Func<Group, PlayerIndex, bool>(OnBack);
             Button camera = layout.AddButton(group, "Camera", "", OnCamera);
             ShowCameraMode(camera);
             layout.AddControl(group);
