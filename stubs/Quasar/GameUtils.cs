@@ -185,6 +185,16 @@ namespace Quasar.GameUtils.Sections
             renderProcesses.Add(process);
         }
 
+        public void RemoveScene(Scene scene)
+        {
+            scenes.Remove(scene);
+        }
+
+        public void RemoveExtraRenderProcess(RenderProcess process)
+        {
+            renderProcesses.Remove(process);
+        }
+
         public virtual void InitSection()
         {
             initScenes();

@@ -181,8 +181,9 @@ namespace PureDefense.Template.Controls
 
             sphereProcess.FinalRenderPass.MustClearDepth = true;
 
-            // The scene and its process are registered with the current game section. Dispose must
-            // release them, and the panel must be built while that section is current.
+            // The scene and its process are registered with the current game section, and Dispose
+            // releases them from it, so the panel must be built and disposed while that section is
+            // current.
             BaseGame.Instance.CurrentGameSection.AddScene(sphereScene,false);
             BaseGame.Instance.CurrentGameSection.AddExtraRenderProcess(sphereProcess);
 
@@ -238,12 +239,14 @@ namespace PureDefense.Template.Controls
         {
             if (sphereProcess != null)
             {
+                BaseGame.Instance.CurrentGameSection.RemoveExtraRenderProcess(sphereProcess);
                 sphereProcess.Dispose();
                 sphereProcess = null;
             }
 
             if (sphereScene != null)
             {
+                BaseGame.Instance.CurrentGameSection.RemoveScene(sphereScene);
                 sphereScene.Dispose();
                 sphereScene = null;
             }
