@@ -6,8 +6,8 @@ namespace PureDefense.Logic.Stage
 {
     /// <summary>
     /// The battlefield of a stage: its definition, the turrets and care packages on it, and each
-    /// road cell's number of steps to the nearest base, which ground enemies follow. Public cells
-    /// are Vector2 cell indices, as Player.CurrentCell.
+    /// road cell's number of steps to the nearest base, which ground enemies follow. Turret and
+    /// care package cells are Vector2 cell indices, as Player.CurrentCell; road cells are Points.
     /// </summary>
     class Map
     {
