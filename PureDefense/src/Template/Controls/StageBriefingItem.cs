@@ -28,7 +28,7 @@ namespace PureDefense.Template.Controls
     /// </summary>
     class StageBriefingItem:RenderItem
     {
-        private StageBriefing results;
+        private StageBriefing briefing;
         private Scene sphereScene;
         private RenderProcess sphereProcess;
         private RenderItem sphereItem;
@@ -37,9 +37,9 @@ namespace PureDefense.Template.Controls
         /// Reads the current world and level from the campaign persistent data, so that data must
         /// already hold the level being briefed when this is built.
         /// </summary>
-        public StageBriefingItem(StageBriefing results)
+        public StageBriefingItem(StageBriefing briefing)
         {
-            this.results = results;
+            this.briefing = briefing;
             // Base
             var baseLayout = new LayoutData(Vector2.Zero, new Vector2(900 + 24, 550 + 24));
             LayoutData top, bottom,left,right;
@@ -52,27 +52,27 @@ namespace PureDefense.Template.Controls
             // would then throw.
             CampaignPersistentGameData data = GameManager.PersistentData as CampaignPersistentGameData;
 
-            HUDRectangle leftRectangle = new HUDRectangle(top);
-            addMesh(leftRectangle);
-            HUDRectangle rightRectangle = new HUDRectangle(bottom);
-            addMesh(rightRectangle);
+            HUDRectangle topRectangle = new HUDRectangle(top);
+            addMesh(topRectangle);
+            HUDRectangle bottomRectangle = new HUDRectangle(bottom);
+            addMesh(bottomRectangle);
             HUDRectangle detailRectangle = new HUDRectangle(right);
             addMesh(detailRectangle);
 
-            // Buttons
+            // World and level
             GameMath.Layout2D.InsideBorderLayout(top, 20, out top);
-            LayoutData panelButtonTop, panelButtonBottom;
+            LayoutData levelInfoLayout, sphereLayout;
             // The top 90 holds the world/level boxes. The remaining space below becomes the
             // viewport that shows the sphere texture.
-            GameMath.Layout2D.VerticalFixedFloatLayout(top, 90, 15, out panelButtonTop, out panelButtonBottom);
+            GameMath.Layout2D.VerticalFixedFloatLayout(top, 90, 15, out levelInfoLayout, out sphereLayout);
 
             // AddDetailRectangle shrinks the layout by ref, so later splits use the inner area,
             // not the framed one.
-            AddDetailRectangle(ref panelButtonTop);
-            AddDetailRectangle(ref panelButtonBottom);
+            AddDetailRectangle(ref levelInfoLayout);
+            AddDetailRectangle(ref sphereLayout);
 
             LayoutData worldLayout, levelLayout;
-            GameMath.Layout2D.VerticalRelativeSizeLayout(panelButtonTop, 0.5f, 15, out worldLayout, out levelLayout);
+            GameMath.Layout2D.VerticalRelativeSizeLayout(levelInfoLayout, 0.5f, 15, out worldLayout, out levelLayout);
 
             TextBoxMesh worldText = CreateTitle(worldLayout, LanguageExtender.Translate("WORLD"));
             addMesh(worldText);
@@ -87,25 +87,25 @@ namespace PureDefense.Template.Controls
 
             // Details
             GameMath.Layout2D.InsideBorderLayout(bottom, 20, out bottom);
-            LayoutData detailTopTop, detailMiddleTop, detailBottomTop;
-            GameMath.Layout2D.GridLayout(bottom, 1, 3, 15, 0, out detailTopTop);
-            GameMath.Layout2D.GridLayout(bottom, 1, 3, 15, 1, out detailMiddleTop);
-            GameMath.Layout2D.GridLayout(bottom, 1, 3, 15, 2, out detailBottomTop);
+            LayoutData moneyLayout, livesLayout, wavesLayout;
+            GameMath.Layout2D.GridLayout(bottom, 1, 3, 15, 0, out moneyLayout);
+            GameMath.Layout2D.GridLayout(bottom, 1, 3, 15, 1, out livesLayout);
+            GameMath.Layout2D.GridLayout(bottom, 1, 3, 15, 2, out wavesLayout);
             
 
-            AddDetailRectangle(ref detailTopTop);
-            AddDetailRectangle(ref detailMiddleTop);
-            AddDetailRectangle(ref detailBottomTop);
+            AddDetailRectangle(ref moneyLayout);
+            AddDetailRectangle(ref livesLayout);
+            AddDetailRectangle(ref wavesLayout);
 
             LayoutData moneyTitleLayout, moneyValueLayout, livesTitleLayout,livesValueLayout,wavesTitleLayout,wavesValueLayout;
-            GameMath.Layout2D.GridLayout(detailTopTop, 1, 2, 0, 0, out moneyTitleLayout);
-            GameMath.Layout2D.GridLayout(detailTopTop, 1, 2, 0, 1, out moneyValueLayout);
+            GameMath.Layout2D.GridLayout(moneyLayout, 1, 2, 0, 0, out moneyTitleLayout);
+            GameMath.Layout2D.GridLayout(moneyLayout, 1, 2, 0, 1, out moneyValueLayout);
 
-            GameMath.Layout2D.GridLayout(detailMiddleTop, 1, 2, 0, 0, out livesTitleLayout);
-            GameMath.Layout2D.GridLayout(detailMiddleTop, 1, 2, 0, 1, out livesValueLayout);
+            GameMath.Layout2D.GridLayout(livesLayout, 1, 2, 0, 0, out livesTitleLayout);
+            GameMath.Layout2D.GridLayout(livesLayout, 1, 2, 0, 1, out livesValueLayout);
 
-            GameMath.Layout2D.GridLayout(detailBottomTop, 1, 2, 0, 0, out wavesTitleLayout);
-            GameMath.Layout2D.GridLayout(detailBottomTop, 1, 2, 0, 1, out wavesValueLayout);
+            GameMath.Layout2D.GridLayout(wavesLayout, 1, 2, 0, 0, out wavesTitleLayout);
+            GameMath.Layout2D.GridLayout(wavesLayout, 1, 2, 0, 1, out wavesValueLayout);
 
             addMesh(CreateTitle(moneyTitleLayout, LanguageExtender.Translate("MONEY")));
             addMesh(CreateValue(moneyValueLayout,HorizontalAlignment.Left,data.CurrentLevel.InitialMoney.ToString()));
@@ -118,51 +118,51 @@ namespace PureDefense.Template.Controls
 
             // Medals and Objectives
             GameMath.Layout2D.InsideBorderLayout(right, 20, out right);
-            LayoutData results1;
+            LayoutData textLayout;
             // Reuses the variable left as scratch space: the top 300 holds the briefing text and
             // the rest holds the objectives and the prompt.
-            GameMath.Layout2D.VerticalFixedFloatLayout(right, 300, 15, out results1, out left);
-            LayoutData mUp,mDown;
+            GameMath.Layout2D.VerticalFixedFloatLayout(right, 300, 15, out textLayout, out left);
+            LayoutData objectivesLayout,promptLayout;
             // The bottom 45 is kept for the "press OK" prompt, and the objectives list fills the
             // space above it.
-            GameMath.Layout2D.VerticalFloatFixedLayout(left, 45, 0, out mDown, out mUp);
-            AddDetailRectangle(ref results1);
-            AddDetailRectangle(ref mUp);
-            LayoutData objectiveTitle, messgeObjetive;
-            GameMath.Layout2D.VerticalFixedFloatLayout(results1, 32, 0, out objectiveTitle, out messgeObjetive);
-            addMesh(CreateTitle(objectiveTitle, LanguageExtender.Translate("BRIEFING")));
-            addMesh(CreateValue(messgeObjetive, HorizontalAlignment.Left, data.CurrentLevel.BriefingText));
+            GameMath.Layout2D.VerticalFloatFixedLayout(left, 45, 0, out promptLayout, out objectivesLayout);
+            AddDetailRectangle(ref textLayout);
+            AddDetailRectangle(ref objectivesLayout);
+            LayoutData briefingTitleLayout, briefingTextLayout;
+            GameMath.Layout2D.VerticalFixedFloatLayout(textLayout, 32, 0, out briefingTitleLayout, out briefingTextLayout);
+            addMesh(CreateTitle(briefingTitleLayout, LanguageExtender.Translate("BRIEFING")));
+            addMesh(CreateValue(briefingTextLayout, HorizontalAlignment.Left, data.CurrentLevel.BriefingText));
 
             // Splits the objectives area into five equal rows, 0 to 4: title, primary, title,
             // lives goal, money goal.
-            GameMath.Layout2D.GridLayout(mUp, 1, 5, 0, 0, out results1);
-            addMesh(CreateTitle(results1, LanguageExtender.Translate("PRIMARY_OBJECTIVE")));
+            GameMath.Layout2D.GridLayout(objectivesLayout, 1, 5, 0, 0, out textLayout);
+            addMesh(CreateTitle(textLayout, LanguageExtender.Translate("PRIMARY_OBJECTIVE")));
 
-            GameMath.Layout2D.GridLayout(mUp, 1, 5, 0, 1, out results1);
-            addMesh(CreateValue(results1, HorizontalAlignment.Left, '϶'.ToString() + " " + LanguageExtender.Translate("PRIMARY_OBJECTIVE_DESC")));
+            GameMath.Layout2D.GridLayout(objectivesLayout, 1, 5, 0, 1, out textLayout);
+            addMesh(CreateValue(textLayout, HorizontalAlignment.Left, '϶'.ToString() + " " + LanguageExtender.Translate("PRIMARY_OBJECTIVE_DESC")));
 
-            GameMath.Layout2D.GridLayout(mUp, 1, 5, 0, 2, out results1);
-            addMesh(CreateTitle(results1, LanguageExtender.Translate("SECONDARY_OBJECTIVES")));
+            GameMath.Layout2D.GridLayout(objectivesLayout, 1, 5, 0, 2, out textLayout);
+            addMesh(CreateTitle(textLayout, LanguageExtender.Translate("SECONDARY_OBJECTIVES")));
 
-            GameMath.Layout2D.GridLayout(mUp, 1, 5, 0, 3, out results1);
+            GameMath.Layout2D.GridLayout(objectivesLayout, 1, 5, 0, 3, out textLayout);
             // The medal thresholds fill the {0} slot of the translated strings. They are the same
             // values StageResultsItem checks to award medals.
-            addMesh( CreateValue(results1, HorizontalAlignment.Left, '϶'.ToString() + " " + String.Format(LanguageExtender.Translate("SECONDARY_OBJECTIVE_1_{0}"), data.CurrentLevel.LivesMedalRequirement)));
+            addMesh( CreateValue(textLayout, HorizontalAlignment.Left, '϶'.ToString() + " " + String.Format(LanguageExtender.Translate("SECONDARY_OBJECTIVE_1_{0}"), data.CurrentLevel.LivesMedalRequirement)));
 
-            GameMath.Layout2D.GridLayout(mUp, 1, 5, 0, 4, out results1);
-            addMesh( CreateValue(results1, HorizontalAlignment.Left, '϶'.ToString()  + " " +String.Format(LanguageExtender.Translate("SECONDARY_OBJECTIVE_2_{0}"), data.CurrentLevel.MoneyMedalRequirement)));
+            GameMath.Layout2D.GridLayout(objectivesLayout, 1, 5, 0, 4, out textLayout);
+            addMesh( CreateValue(textLayout, HorizontalAlignment.Left, '϶'.ToString()  + " " +String.Format(LanguageExtender.Translate("SECONDARY_OBJECTIVE_2_{0}"), data.CurrentLevel.MoneyMedalRequirement)));
 
-            TextBoxMesh pressText = new TextBoxMesh(GameTemplate.StandardFont, new TextBoxDrawProperties(HorizontalAlignment.Center,mDown, 0.8f, VerticalAlignment.Center),32);
+            TextBoxMesh pressText = new TextBoxMesh(GameTemplate.StandardFont, new TextBoxDrawProperties(HorizontalAlignment.Center,promptLayout, 0.8f, VerticalAlignment.Center),32);
             pressText.Text = InputManager.GetInputGlyph(InputManager.MenuInputCodes.MAIN) + " " + LanguageExtender.Translate("OK");
             addMesh(pressText);
 
             // The sphere renders into a 128x128 target, which is then stretched over the viewport.
-            RenderTarget2D bodyRender = RenderPass2D.CreateRenderTarget(new Vector2(128));
+            RenderTarget2D sphereTarget = RenderPass2D.CreateRenderTarget(new Vector2(128));
 
             sphereScene = new Scene();
             // The camera aspect comes from the viewport size, not the 128x128 target, so the
             // sphere is not distorted once it is stretched.
-            sphereScene.Camera = new SphereCamera(panelButtonBottom.size);
+            sphereScene.Camera = new SphereCamera(sphereLayout.size);
 
             sphereScene.Add(sphereScene.Camera);
 
@@ -174,10 +174,10 @@ namespace PureDefense.Template.Controls
             sphereItem = new RenderItem(sphere);
             sphereScene.Add(sphereItem);
 
-            sphereProcess = new RenderProcess(bodyRender, sphereScene);
+            sphereProcess = new RenderProcess(sphereTarget, sphereScene);
             sphereProcess.FinalRenderPass.MustClearColor = true;
             // Transparent clear, so the panel behind shows through around the sphere.
-            sphereProcess.FinalRenderPass.BackgroundColor = new Color(0, 0, 0, 0);
+            sphereProcess.FinalRenderPass.BackgroundColor = Color.Transparent;
 
             sphereProcess.FinalRenderPass.MustClearDepth = true;
 
@@ -187,7 +187,7 @@ namespace PureDefense.Template.Controls
             BaseGame.Instance.CurrentGameSection.AddScene(sphereScene,false);
             BaseGame.Instance.CurrentGameSection.AddExtraRenderProcess(sphereProcess);
 
-            Sized2DRectangleMesh screen = new Sized2DRectangleMesh(panelButtonBottom, bodyRender);
+            Sized2DRectangleMesh screen = new Sized2DRectangleMesh(sphereLayout, sphereTarget);
             
             addMesh(screen);
         }
@@ -222,7 +222,7 @@ namespace PureDefense.Template.Controls
         {
             // Don't update if it's not visible. It saves some processing
             // and stops the mesh from moving while it's turning on/off
-            sphereProcess.Enabled = Visible = results.Visible;
+            sphereProcess.Enabled = Visible = briefing.Visible;
             if (Visible)
             {
                 // Angle is set from total time rather than accumulated, at 0.25 rad/s, so one full
@@ -260,7 +260,7 @@ namespace PureDefense.Template.Controls
             public SphereCamera(Vector2 size)
                 : base()
             {
-                projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.Pi / 4, size.X / size.Y, 0.1f, 10000f);
+                projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, size.X / size.Y, 0.1f, 10000f);
                 // Looks from 2.7 units along +X at the origin, with a 45° field of view.
                 cameraTransform.Matrix = Matrix.CreateLookAt(new Vector3(2.7f, 0, 0), Vector3.Zero, Vector3.Up);
             }
