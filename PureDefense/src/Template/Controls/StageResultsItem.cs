@@ -73,20 +73,20 @@ namespace PureDefense.Template.Controls
             resultText.Offset = current.BottomLeft + new Vector2(0, bigFont.FontInfo.LineHeight*0.4f);
 
             CampaignPersistentGameData data = GameManager.PersistentData as CampaignPersistentGameData;
-            Int32 itemWon = 0;
+            Int32 medalsWon = 0;
             // Medals: one for winning, plus one each for the lives and money thresholds (>=). A
             // loss always gives zero, even when a threshold is met. For example, a win that meets
             // only the lives goal gives 2.
             if (stage.WonLevel)
             {
                 // IF we Won on this battle, add medals
-                itemWon = 1;
+                medalsWon = 1;
 
                 if (stage.Player.Lives >= data.CurrentLevel.LivesMedalRequirement)
-                    itemWon += 1;
+                    medalsWon += 1;
 
                 if (stage.Player.Money >= data.CurrentLevel.MoneyMedalRequirement)
-                    itemWon += 1;
+                    medalsWon += 1;
             }
 
             // Always three glyphs: earned medals first, then empty slots.
@@ -94,7 +94,7 @@ namespace PureDefense.Template.Controls
             Int32 i;
             for (i = 0; i < 3; i++)
             {
-                if (i < itemWon)
+                if (i < medalsWon)
                 {
                     medalsText.StringBuilder.Append('ϫ');
                 }
