@@ -38,8 +38,7 @@ namespace PureDefense.Config
         public GameConfigSection()
             : base(SECTION_TITLE)
         {
-            // The default 0 is whichever camera mode has value 0.
-            this.AddItem(ConfigParameter.CreateIntParameter(CAMERA, 0));
+            this.AddItem(ConfigParameter.CreateIntParameter(CAMERA, (int)GameCamera.CameraModes.Overview));
         }
 
         protected override void Gather()

@@ -54,7 +54,7 @@ namespace PureDefense.Sections
         private bool guideCausedPause;
 
         public StageSection(Stage stage)
-            : base(10)
+            : base(ExtendedGameState.Playing)
         {
             // Saving stays off for the life of the section and is switched back on in Dispose.
             StorageManager.Instance.SaveEnabled = false; // Disable savings on stages
@@ -126,7 +126,7 @@ namespace PureDefense.Sections
 
             // The retry section is picked by id, and the same id is used in Finish for the Retry
             // action.
-            BaseGame.Instance.NextGameSectionId = 11;
+            BaseGame.Instance.NextGameSectionId = ExtendedGameState.Loading;
         }
 
         private bool OnResume(Layout layout, PlayerIndex whoPressed)
@@ -277,7 +277,7 @@ namespace PureDefense.Sections
             switch (action)
             {
                 case HUDScene.EFinishAction.Retry:
-                    ((BaseGame)Engine.Game).NextGameSectionId = 11;
+                    ((BaseGame)Engine.Game).NextGameSectionId = ExtendedGameState.Loading;
                     break;
 
                 // This case makes no section change here.
