@@ -81,11 +81,10 @@ namespace Quasar.GUI
         {
             if (dialog != null)
             {
-                Dialog open = dialog;
                 if (InputManager.MenuInteract())
-                    open.Close(this, DialogResult.OK);
+                    dialog.Close(this, DialogResult.OK);
                 else if (InputManager.MenuCancel())
-                    open.Close(this, DialogResult.Cancel);
+                    dialog.Close(this, DialogResult.Cancel);
             }
             else if (ActiveControl != null)
             {

@@ -171,8 +171,7 @@ namespace Quasar.Global
 
         public static float AngleDamping(float current, float target, float factor)
         {
-            float difference = MathHelper.WrapAngle(current - target);
-            return target + difference * factor;
+            return target + MathHelper.WrapAngle(current - target) * factor;
         }
 
         /// <summary>

@@ -19,16 +19,13 @@ namespace PureDefense.Scenes
             this.stage = stage;
             this.stageCamera = stageCamera;
             
-            var lifeBarsItem = new LifeBarsItem(stage, stageCamera);
-            this.Add(lifeBarsItem);
+            this.Add(new LifeBarsItem(stage, stageCamera));
 
-            var spawnedEnemiesIndicatorItem = new SpawnedEnemiesItem(this.stage, this.stageCamera);
-            this.Add(spawnedEnemiesIndicatorItem);
+            this.Add(new SpawnedEnemiesItem(this.stage, this.stageCamera));
 
             // Unlike the other two items, this one also gets this.Camera, the scene's own camera,
             // alongside the stage camera.
-            var spentMoneyIndicatorItem = new SpentMoneyIndicatorItem(this.stage, this.stageCamera, this.Camera);
-            this.Add(spentMoneyIndicatorItem);
+            this.Add(new SpentMoneyIndicatorItem(this.stage, this.stageCamera, this.Camera));
         }
     }
 }

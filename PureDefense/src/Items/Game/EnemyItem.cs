@@ -31,7 +31,7 @@ namespace PureDefense.Items.Game
         {
             this.enemy = enemy;
 			// Random phase so enemies spawned together do not sway in step.
-			this.randomTimeOffset = GameMath.Random.NextFloat((float)(MathHelper.TwoPi * 10));
+			this.randomTimeOffset = GameMath.Random.NextFloat(MathHelper.TwoPi * 10);
 			this.creationTime = enemy.Stage.Timer.TotalTimeSeconds;
 
 			Mesh enemyMesh;
@@ -144,8 +144,7 @@ namespace PureDefense.Items.Game
 				this.Mesh.FirstMaterial.FloatParameters[2] = 0;
 				// Fades over 500 time units after death; Alpha goes negative afterwards, since
 				// this is not clamped.
-				var dValue = enemy.Stage.Timer.TimeSince(enemy.DeathTime) / 500;
-				Alpha = 1 - dValue;
+				Alpha = 1 - enemy.Stage.Timer.TimeSince(enemy.DeathTime) / 500;
 				Diffuse = Vector3.One;
 			}
 			if (enemy.DistanceToBase < 5f)

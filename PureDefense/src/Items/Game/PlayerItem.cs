@@ -77,7 +77,7 @@ namespace PureDefense.Items.Game
                     // Size is a diameter, hence twice the range.
                     this.turretRange.Size = new Vector2(2 * GameGlobals.GetTurretDefaultRange(stage.Player.SelectedTurretType));
                     this.turretRange.Offset = pos;
-                    this.turretRange.Rotation = (float)Timer.DefaultTimer.TotalTimeSeconds * 0.5f;
+                    this.turretRange.Rotation = Timer.DefaultTimer.TotalTimeSeconds * 0.5f;
                     if (stage.Player.CanPlaceTurret(stage.Player.CurrentCell, stage.Player.SelectedTurretType))
                     {
                         this.turretRange.FirstMaterial.Diffuse = Vector3.UnitY;
@@ -103,13 +103,13 @@ namespace PureDefense.Items.Game
                         this.turretRange.Size = new Vector2(2 * t.Range);
                         this.turretRange.Offset = pos;
                         this.turretRange.FirstMaterial.Diffuse = Vector3.UnitY;
-                        this.turretRange.Rotation = (float)Timer.DefaultTimer.TotalTimeSeconds * 0.5f;
+                        this.turretRange.Rotation = Timer.DefaultTimer.TotalTimeSeconds * 0.5f;
                     }
                     break;
                 case Player.PlayerStates.ActivateCarePackageMode:
                     this.turretRange.Offset = pos;
                     this.turretRange.FirstMaterial.Diffuse = new Vector3(1, 1, 0);
-                    this.turretRange.Rotation = (float)Timer.DefaultTimer.TotalTimeSeconds * 0.5f;
+                    this.turretRange.Rotation = Timer.DefaultTimer.TotalTimeSeconds * 0.5f;
                     switch (stage.Player.CarePackageType)
                     {
                         case CarePackages.AirStrike:

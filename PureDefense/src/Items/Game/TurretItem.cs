@@ -133,7 +133,7 @@ namespace PureDefense.Items.Game
 		{
 			if (!turret.IsSolarPlant)
 			{
-				var tex = "Models/Turrets/BaseTex_upgrade" + (int)turret.UpgradeLevel;
+				var tex = "Models/Turrets/BaseTex_upgrade" + turret.UpgradeLevel;
 				if (turret.CanApplyUpgrades) tex += 'P';
 				baseMesh.FirstMaterial.Textures[1] = TextureManager.LoadTexture(tex);
 			}

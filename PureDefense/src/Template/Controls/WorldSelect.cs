@@ -82,7 +82,7 @@ namespace PureDefense.Template.Controls
 
         public int WorldCount
         {
-            get { return (int)WorldDefinitionManager.Worlds.Count; }
+            get { return WorldDefinitionManager.Worlds.Count; }
         }
 
         public WorldSelect(Layout layout, CampaignUnlockData unlockData)
