@@ -71,14 +71,14 @@ namespace PureDefense.Items.Game
 
             #region Load TileMesh
             // Outside campaign mode the cast gives null and the first tile set is used.
-            CampaignPersistentGameData cpgd = Quasar.GameUtils.Logic.Mode.GameManager.PersistentData as CampaignPersistentGameData;
+            CampaignPersistentGameData data = Quasar.GameUtils.Logic.Mode.GameManager.PersistentData as CampaignPersistentGameData;
             int currentWorldIndex = 0;
-            if (cpgd != null)
+            if (data != null)
             {
                 // Worlds with index 3 or higher fall back to index 0, so only TileSet1 to TileSet3
                 // are ever requested.
-                if (cpgd.CurrentWorld.Index < 3)
-                    currentWorldIndex = cpgd.CurrentWorld.Index;
+                if (data.CurrentWorld.Index < 3)
+                    currentWorldIndex = data.CurrentWorld.Index;
             }
             string tileTexture = "TileSet" + (currentWorldIndex + 1);
             tileMesh = new TileMesh(stage.Map.Size, new Vector2(10, 10), new Vector2(4, 8), TextureManager.Textures[tileTexture]);

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Quasar;
 using Microsoft.Xna.Framework.Graphics;
 using Quasar.Textures;
+using PureDefense.Logic;
 using PureDefense.Logic.Stage;
 using Quasar.Global;
 
@@ -176,16 +177,16 @@ namespace PureDefense.Items.Game
         {
 			if (turret.IsSolarPlant)
 			{
-				// Solar plant shader gets the gathered amount scaled so 500 resources maps to 1.
-				weapon.Mesh.FirstMaterial.FloatParameters[0] = turret.GatherableResources / 500f;
+				// Solar plant shader gets the gathered amount scaled so a full plant maps to 1.
+				weapon.Mesh.FirstMaterial.FloatParameters[0] = turret.GatherableResources / GameGlobals.SolarPlantCapacity;
 			}
             // While the weapon is still rising it is neither rotated nor aimed.
             if (this.weapon.Transform.Translation.Y < 0)
             {
-                float num = Timer.DefaultTimer.TotalTimeSeconds - this.creationTime;
+                float age = Timer.DefaultTimer.TotalTimeSeconds - this.creationTime;
                 // Rise is time-based: 0.5 s after creation the weapon sits at Y = -2.5; clamping
                 // stops it exactly at 0, which ends this branch.
-                this.weapon.Transform.Translation = Vector3.Lerp(new Vector3(0, -5, 0), Vector3.Zero, GameMath.Clamp(0f, 1f, num));
+                this.weapon.Transform.Translation = Vector3.Lerp(new Vector3(0, -5, 0), Vector3.Zero, GameMath.Clamp(0f, 1f, age));
 			}
 			else
 			{

@@ -51,7 +51,7 @@ namespace PureDefense.Items.Game.HUD
                 {
                     if (!def.IsBoss)
                         continue;
-                    // Time appears to be in milliseconds: it fires when a boss wave is less than
+                    // Time is in milliseconds: it fires when a boss wave is less than
                     // 4.5 s away, or already past, and the message is hidden. It can fire again
                     // once hidden if the wave is still listed.
                     if (!Visible && def.Time - stage.Timer.TotalTime < 4500)
